@@ -7,7 +7,7 @@ using System.Text;
 
 using System.Windows.Forms;
 
-namespace PrireMex
+namespace PrireMex.Data
 {
 
     /// <summary>
@@ -21,9 +21,13 @@ namespace PrireMex
         [XmlElement(Type = typeof(UdpData))]
         [XmlElement(Type = typeof (GroupRule))] 
         [XmlElement(Type = typeof(SingleRule))]  
+        [XmlElement(Type = typeof(PlugInRule))]
+        [XmlElement(Type = typeof(EchoRule))]
+        [XmlElement(Type = typeof(PerlScriptRule))]
+        [XmlElement(Type = typeof(RubyScriptRule))]
+        [XmlElement(Type = typeof(PythonScriptRule))]
+        [XmlElement(Type = typeof(UserExeRule))]
         [XmlElement(Type = typeof(CommonData))]
-        [XmlElement(Type = typeof(SocketData))]
-        [XmlElement(Type = typeof(AsciiData))]
         [XmlElement(Type = typeof(PortData))]
         public ArrayList DataList = new ArrayList();
 
@@ -58,15 +62,24 @@ namespace PrireMex
             // sits at index 0.
             Type t = GetItem(0).GetType();
 
-            // Every Rule subtype maps to "RuleCollection" and every LinkData subtype to
+            // Every BaseRule subtype maps to "BaseRuleCollection" and every LinkData subtype to
             // "LinkDataCollection", so sibling types share one tag.
-            if (t.IsSubclassOf(typeof(Rule)))
-                t = typeof(Rule);
+            if (t.IsSubclassOf(typeof(BaseRule)))
+                t = typeof(BaseRule);
 
             if (t.IsSubclassOf(typeof(LinkData)))
                 t = typeof(LinkData);
 
             return (t.Name + "Collection");
+        }
+
+        //copy the list, each item by its own Copy()
+        public BaseList Copy()
+        {
+            BaseList list = new BaseList();
+            for (int i = 0; i < DataList.Count; i++)
+                list.AppendItem(GetItem(i).Copy());
+            return list;
         }
 
         //is the List empty

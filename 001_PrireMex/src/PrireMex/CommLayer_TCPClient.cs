@@ -170,8 +170,9 @@ namespace PrireMex
 					try
 					{
 						// Poll takes microseconds: 50000 is 50 ms, so mClosed is rechecked at
-						// least that often.
-						if (mClientSocket.Poll(50000,SelectMode.SelectRead))
+						// least that often. TLSMode is checked again after the wait, so the bytes
+						// of a TLS handshake begun meanwhile stay on the socket.
+						if (mClientSocket.Poll(50000,SelectMode.SelectRead) && !TLSMode)
 						{
 							byte[] buffer = new byte[1024];
 							int num = mClientSocket.Receive(buffer);

@@ -1,6 +1,6 @@
 using System.Drawing.Design;
 
-namespace PrireMex
+namespace PrireMex.Data
 {
     public enum emPlayStatus {running, pause, stop}
     /// <summary>

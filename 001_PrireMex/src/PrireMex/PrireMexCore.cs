@@ -620,7 +620,7 @@ namespace PrireMex
       {
         if (mActionQueue.Count > 0)
         {
-          msg.Action = (PrireMex.Data.emActionEventType)mActionQueue.Dequeue();
+          msg.Action = (emActionEventType)mActionQueue.Dequeue();
           return;
         }
       }

@@ -7,190 +7,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.IO;
 
-namespace PrireMex
+namespace PrireMex.Data
 {
-    /// <summary>
-    /// Holds the quick link one level down so the containing class can expose it as a plain
-    /// LinkData property; it starts out null, meaning no quick link is set.
-    /// </summary>
-    public class QuickLinkData
-    {
-        private LinkData mQuickLink;
-        public LinkData QuickLink { get { return mQuickLink; } set { mQuickLink = value; } }
-        public QuickLinkData()
-        {
-            mQuickLink = null;
-        }
-    }
-
-    /// <summary>
-    /// Window and view state saved with the settings so the form comes back with the same size,
-    /// position, columns and display format.
-    /// </summary>
-    public class ViewStatus
-    {
-        public Boolean IsConnected;
-        public Boolean IsShowSendData = true;
-        public Boolean IsShowTime = true;
-        public emViewFormat ViewFormat = emViewFormat.Text;
-        public int[] ColumnSize;
-        public System.Windows.Forms.FormWindowState WindowState;
-        public System.Drawing.Size FormSize;
-        public System.Drawing.Point FormPosition;
-    }
-
-    public class LogFileOptions
-    {
-        public String LogFolder;
-        public String LogFileName;
-        public Boolean LogAutomatically;
-        public Boolean LogToNewFile;
-
-        /// <summary>
-        /// Defaults used when no settings file exists, or when the file has no LogFile element: log
-        /// automatically, each time into a new file named "LogFile" in the default log folder.
-        /// </summary>
-        public LogFileOptions()
-        {
-            //Get Default log file folder
-            LogFolder = HelpFunction.GetDefaultLogFolder();
-
-            LogFileName = "LogFile";
-            LogAutomatically = true; //default value
-            LogToNewFile = true; //default is to new file
-        }
-    }
-
-    public class LogWindowOptions
-    {
-        public enum emViewMode { RawMode, LineMode };
-        /// <summary>
-        /// Raw mode shows data as it arrives; the time-out, time format and line-break options
-        /// below only take effect in LineMode.
-        /// </summary>
-        public emViewMode ViewMode = emViewMode.LineMode;
-
-        //----------------------------These two options are only available in LineMode---------------------//
-        public int TimeOutForLineBreak = 3000; //default to 3 seconds
-        public String TimeFormat = "HH:mm:ss";
-
-        //Date and time will be displayed in new line when
-        //(1)time-out
-        //(2)when <CR> in incomming string
-        public Boolean LineBreakOnTimeout = true;
-        public Boolean LineBreakOnCarriageReturn = false; //defaut to false
-        public Boolean ShowVisibleAscIICodeOnly = false;
-        public Boolean ShowStatusInformation = true;
-
-        //--------------------------------------------------------------------------------------------------
-
-        [XmlIgnore]
-        public Color ColorForStatusText = Color.Black;
-        /// <summary>
-        /// Color does not serialize to XML, so the three colors are skipped here and travel instead
-        /// through the string properties below.
-        /// </summary>
-        [XmlIgnore]
-        public Color ColorForSentText = Color.Red;
-        [XmlIgnore]
-        public Color ColorForRecText = Color.Blue;
-
-
-
-        /// <summary>
-        /// Stored as an HTML color string, such as "Red" or "#FF8000"; the setter runs on
-        /// deserialization and converts the string back into the Color field.
-        /// </summary>
-        public String SendColorStr
-        {
-            get
-            {
-                return System.Drawing.ColorTranslator.ToHtml(ColorForSentText);
-            }
-            set //for xml ondeserailze
-            {
-                ColorForSentText = System.Drawing.ColorTranslator.FromHtml(value);
-            }
-        }
-
-        public String StatusColorStr
-        {
-            get
-            {
-                return System.Drawing.ColorTranslator.ToHtml(ColorForStatusText);
-            }
-            set //for xml ondeserailze
-            {
-                ColorForStatusText = System.Drawing.ColorTranslator.FromHtml(value);
-            }
-        }
-
-        public String RecColorStr
-        {
-            get
-            {
-                return System.Drawing.ColorTranslator.ToHtml(ColorForRecText);
-            }
-            set //for xml ondeserailze
-            {
-                ColorForRecText = System.Drawing.ColorTranslator.FromHtml(value);
-            }
-        }
-
-
-        public String SentPrompt = "Send:";
-        public String RecPrompt = "Rec:";
-        public String StatusPrompt = "Status:";
-    }
-
-    public class Options
-    {
-        /// <summary>
-        /// Holds hex byte values separated by spaces or commas, for example "0D 0A" or "0D,0A".
-        /// </summary>
-        public String CRstring = "0D"; //an HEX char
-
-        /// <summary>
-        /// Turns CRstring into characters, so "0D 0A" gives carriage return plus line feed. Empty
-        /// pieces from doubled separators are skipped, and a piece that is not valid hex throws a
-        /// FormatException.
-        /// </summary>
-        public String GetCRString()
-        {
-            System.Text.StringBuilder sb = new StringBuilder();
-
-            String[] hexStrings = CRstring.Split(new Char[] { ' ', ',' });
-            for (int i = 0; i < hexStrings.Length; i++)
-            {
-                if (hexStrings[i] != String.Empty)
-                {
-                    int hexNumber = Convert.ToInt32(hexStrings[i], 16);
-                    sb.Append(Convert.ToChar(hexNumber));
-                }
-            }
-
-            return sb.ToString();
-        }
-
-        public String TimeFormat = "HH:mm:ss";
-        public Boolean IsClearContent = false;
-        public Boolean IsAddCR = false;
-        /// <summary>
-        /// Paired with SendListIntervalUnit; a unit of 1 stands for seconds.
-        /// </summary>
-        public int SendListInterval = 1; //Default to 1s
-        public int SendListIntervalUnit = 1;//Default to sec
-
-        public Boolean IsCheckSum = false;
-        public Boolean IsAddToList = false;
-        public Boolean IsSendListLoop = true;
-        public int QuickSendRepeatRate = 10;
-        public int SendListRepeatRate = 10;
-        public ByteLib.emCheckSumMethod CheckSumMethod = ByteLib.emCheckSumMethod.CS_FF_A_B;
-
-        public emProfile CurrentProfile = emProfile.Standard;
-    }
-
     /// <summary>
     /// A class to hold all serializable properties
     /// </summary>
@@ -550,6 +368,7 @@ namespace PrireMex
         private ViewStatus mViewStatus = new ViewStatus();
         private CommonData mInstanceData = new CommonData();
         private BaseList mSendDataList = new BaseList();
+        private BaseList mRuleDataList = new BaseList();
 
         private QuickLinkData mQuickLink = new QuickLinkData();
 
@@ -630,6 +449,18 @@ namespace PrireMex
             set
             {
                 mSendDataList = value;
+            }
+        }
+
+        public BaseList RuleDataList
+        {
+            get
+            {
+                return mRuleDataList;
+            }
+            set
+            {
+                mRuleDataList = value;
             }
         }
 
@@ -723,6 +554,7 @@ namespace PrireMex
                 this.Options = cfg.Options;
                 QuickLink = cfg.QuickLink;
                 SendDataList = cfg.SendDataList;
+                RuleDataList = cfg.RuleDataList;
                 this.ViewStatus = cfg.ViewStatus;
                 this.LogWindowOptions = cfg.LogWindowOptions;
 

@@ -1,5 +1,5 @@
 using System;
-using ByteLib;
+using static PrireMex.ByteLib;
 
 namespace PrireMex.Data
 {

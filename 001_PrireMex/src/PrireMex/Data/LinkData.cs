@@ -4,6 +4,18 @@ using System.Xml.Serialization;
 
 namespace PrireMex.Data
 {
+	public abstract class CommandData : BaseData
+	{
+	}
+
+	[XmlInclude(typeof(PortData))]
+	[XmlInclude(typeof(TcpClientData))]
+	[XmlInclude(typeof(TcpServerData))]
+	[XmlInclude(typeof(UdpData))]
+	[XmlInclude(typeof(HttpLinkData))]
+	[XmlInclude(typeof(ConsoleLinkData))]
+	[XmlInclude(typeof(FTDILinkData))]
+	[XmlInclude(typeof(CloseLinkData))]
 	public abstract class LinkData : CommandData
     {
         public string LinkName;

@@ -17,6 +17,7 @@ namespace PrireMex.Data
 		public System.Drawing.Size FormSize;
 		public System.Drawing.Point FormPosition;
 		public emViewFormat ViewFormat = emViewFormat.Text;
+		public int[] ColumnSize;
 		public int QuickSendPanelHeight = 100;
 		public int SendDataListPanelHeight;
 		public bool IsSendDataListCollapsed;

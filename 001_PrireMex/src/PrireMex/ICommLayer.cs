@@ -7,6 +7,12 @@ namespace PrireMex
     public delegate void ExecptionHandler(object sender, ExceptionEventArgs ex);
     public delegate void DataReceivedEventHandler(object sender, DataReceivedEventArgs e);
     public delegate void DataSentEventHandler(object sender, DataSentEventArgs e);
+    public delegate void LinkStatusChangedHandler(object sender, LinkStatusChangeEventArgs e);
+    public delegate void LineStatusChangeHandler(object sender, LineStatusChangeEventArgs e);
+    public delegate void SendingStatusChangedHandler(object sender, System.EventArgs e);
+
+    public enum LinkStatus { Disconnected, Connecting, Listening, Connected, Linked }
+    public enum LinkType { ComPort, TCPClient, TCPServer, UDP, Http, Console, FTDI, Close }
 
     public interface ICommunicateLayer
     {
