@@ -61,5 +61,42 @@ namespace PrireMex
 		{
 			return time.ToString("HH:mm:ss.fff");
 		}
+
+		/// <summary>
+		/// Where the first bad piece of a Hex or Dec text is.
+		/// </summary>
+		public class ValidateResult
+		{
+			public bool IsValid = true;
+			public int StartPosition;
+			public int Length;
+		}
+
+		/// <summary>
+		/// Each piece of a Hex or Dec text must be one byte in that base; Text and the other
+		/// formats are always valid.
+		/// </summary>
+		public static ValidateResult CheckInput(string text, Data.emViewFormat format)
+		{
+			ValidateResult result = new ValidateResult();
+			if (format != Data.emViewFormat.Hex && format != Data.emViewFormat.Dec)
+				return result;
+
+			foreach (Match piece in Data.CommonData.SplitPieces(text))
+			{
+				try
+				{
+					Convert.ToByte(piece.Value, (format == Data.emViewFormat.Hex) ? 16 : 10);
+				}
+				catch (Exception)
+				{
+					result.IsValid = false;
+					result.StartPosition = piece.Index;
+					result.Length = piece.Length;
+					break;
+				}
+			}
+			return result;
+		}
 	}
 }

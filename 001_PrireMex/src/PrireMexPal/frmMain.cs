@@ -9,9 +9,6 @@ using System.Web;
 using PrireMex;
 using PrireMex.Controls;
 using PrireMex.Data;
-using PrireMex.SerialPortEx;
-using PrireMex.Script;
-using System.Diagnostics;
 
 namespace PrireMexPal
 {
@@ -241,6 +238,11 @@ namespace PrireMexPal
         {
             AboutDialog about = new AboutDialog();
             about.ShowDialog();
+        }
+
+        private void exitToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            Close();
         }
 
         #endregion

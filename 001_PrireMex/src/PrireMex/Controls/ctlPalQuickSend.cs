@@ -133,6 +133,7 @@ namespace PrireMex.Controls
             cda.Name = string.Format("Send{0:D5}", SendDataCount);
             cda.DTREnable = this.ctlDtrRts1.DtrEnable;
             cda.RTSEnable = this.ctlDtrRts1.RtsEnable;
+            cda.BreakStatus = this.ctlDtrRts1.BreakStatus;
             SendDataCount++;
             this.Send(this, new SendDataEventArgs(cda));
         }

@@ -160,11 +160,16 @@ namespace PrireMex.Data
         /// </summary>
         private static byte[] ParseBytes(string str, int radix)
         {
-            MatchCollection pieces = Regex.Matches(str, @"[^\s,]+");
+            MatchCollection pieces = SplitPieces(str);
             byte[] data = new byte[pieces.Count];
             for (int i = 0; i < pieces.Count; i++)
                 data[i] = Convert.ToByte(pieces[i].Value, radix);
             return data;
+        }
+
+        internal static MatchCollection SplitPieces(string str)
+        {
+            return Regex.Matches(str, @"[^\s,]+");
         }
         #endregion
     }
