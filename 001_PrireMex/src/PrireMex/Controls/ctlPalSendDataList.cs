@@ -50,8 +50,9 @@ namespace PrireMex.Controls
 
         private void btnSend_Click(object sender, EventArgs e)
         {
-            foreach (int index in lstData.SelectedIndices)
-                Send(this, new SendDataEventArgs((CommonData)aq.SendDataList.GetItem(index)));
+            for (int i = 0; i < lstData.Items.Count; i++)
+                if (lstData.Items[i].Selected)
+                    Send(this, new SendDataEventArgs((CommonData)aq.SendDataList.GetItem(i)));
         }
 
         private void btnAdd_Click(object sender, EventArgs e)
