@@ -343,6 +343,7 @@ namespace PrireMex.Tests
                 Assert.True(about);
                 Gui.Menu(window.Form, "exitToolStripMenuItem").PerformClick();
                 Assert.True(Gui.Until(() => !window.Form.Visible));
+                Assert.False(window.Core.IsConnected);
             }
         }
     }

@@ -245,6 +245,15 @@ namespace PrireMexPal
             Close();
         }
 
+        /// <summary>
+        /// The link and auto send run on threads of their own, which would keep the program alive
+        /// after its window is gone, so they end with the window.
+        /// </summary>
+        private void frmMain_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            mCore.Close(true);
+        }
+
         #endregion
 
        
