@@ -7,7 +7,7 @@ namespace PrireMex.AutoSendPlugin
     {
         public byte[] ProcessEvent(EventType eventType, byte[] data)
         {
-            if (eventType == EventType.Received && data != null && data.Length > 0)
+            if (eventType == EventType.DataReceived && data != null && data.Length > 0)
             {
                 // Returns a separate array so the echo never shares storage with the caller's
                 // buffer.

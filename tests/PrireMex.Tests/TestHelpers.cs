@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -21,6 +23,40 @@ namespace PrireMex.Tests
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// The tests run from tests/PrireMex.Tests/bin/(configuration)/net48.
+        /// </summary>
+        public static readonly string RepoRoot = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+
+        /// <summary>
+        /// A program of the solution as its own project built it, in the tests' configuration.
+        /// </summary>
+        public static string BuiltProgram(string projectFolder, string fileName)
+        {
+            DirectoryInfo bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            return Path.Combine(RepoRoot, projectFolder, "bin", bin.Parent.Name, bin.Name, fileName);
+        }
+
+        /// <summary>
+        /// Runs a program of the solution on Mono and returns what it printed; it must end within
+        /// the timeout.
+        /// </summary>
+        public static string Run(string program, string arguments, out int exitCode)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + program + "\" " + arguments)
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = RepoRoot
+            };
+            using (Process p = Process.Start(start))
+            {
+                System.Threading.Tasks.Task<string> error = p.StandardError.ReadToEndAsync();
+                string output = p.StandardOutput.ReadToEnd();
+                Assert.True(p.WaitForExit(20000));
+                exitCode = p.ExitCode;
+                return output + error.Result;
+            }
         }
 
         public static bool WaitFor(Func<bool> condition, int timeoutMs = 5000)

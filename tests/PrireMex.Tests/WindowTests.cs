@@ -59,8 +59,7 @@ namespace PrireMex.Tests
             CopFile cop = new CopFile();
             cop.QuickLink = new UdpData() { InPort = 4567 };
             string path = SaveCop(cop);
-            DirectoryInfo bin = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            string exe = Path.Combine(bin.FullName, "../../../../../001_PrireMex/src/PrireMexPal/bin", bin.Parent.Name, bin.Name, "PrireMexPal.exe");
+            string exe = TestHelpers.BuiltProgram("001_PrireMex/src/PrireMexPal", "PrireMexPal.exe");
 
             using (Process pal = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + path + "\"") { UseShellExecute = false }))
             {

@@ -88,7 +88,7 @@ namespace RunCopFile
                 }
             }
 
-            core.Close();
+            core.Close(true);
         }
 
         private static int GetIntervalInMilliseconds(CopFile file)
