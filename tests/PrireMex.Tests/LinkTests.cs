@@ -135,6 +135,64 @@ namespace PrireMex.Tests
             Assert.Equal(LinkStatus.Disconnected, core.LinkStatus);
         }
 
+        [Fact]
+        public void SerialLinkOnAPseudoTerminalSendsSetsItsLinesShowsItsSettingsAndReleasesThePort()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            string port = Path.Combine(folder, "ttyA"), other = Path.Combine(folder, "ttyB");
+            Process socat = Process.Start(new ProcessStartInfo("socat", string.Format("pty,raw,echo=0,link={0} pty,raw,echo=0,link={1}", port, other)) { UseShellExecute = false });
+            // A port that does not open is reported in a message box; it is closed and noted.
+            string refused = null;
+            System.Windows.Forms.Timer watch = Gui.OnDialog(f => f.GetType().Name == "MessageBoxForm", f => { refused = f.Text; f.Close(); });
+            try
+            {
+                Assert.True(TestHelpers.WaitFor(() => File.Exists(port) && File.Exists(other)));
+                StringBuilder arrived = new StringBuilder();
+                FileStream otherEnd = new FileStream(other, FileMode.Open, FileAccess.Read);
+                Thread reader = new Thread(() =>
+                {
+                    byte[] buffer = new byte[100];
+                    int n;
+                    try
+                    {
+                        while ((n = otherEnd.Read(buffer, 0, buffer.Length)) > 0)
+                            lock (arrived) arrived.Append(Encoding.ASCII.GetString(buffer, 0, n));
+                    }
+                    catch (IOException) { }
+                }) { IsBackground = true };
+                reader.Start();
+                PrireMexCore core = new PrireMexCore();
+                string info = null;
+                core.LineStatusChanged += (s, e) => info = e.Info;
+
+                core.Open(new PortData(port) { Baudrate = "115200" });
+                Assert.Null(refused);
+                Assert.Equal(LinkStatus.Linked, core.LinkStatus);
+                core.SendData(Text("serial "));
+                core.SendData(new CommonData() { Format = emViewFormat.Hex, Content = CommonData.GetBytes("41 42", emViewFormat.Hex) });
+                Assert.True(TestHelpers.WaitFor(() => { lock (arrived) return arrived.ToString() == "serial AB"; }));
+                core.SendData(new CommonData() { Format = emViewFormat.ComStatus, DTREnable = System.Windows.Forms.CheckState.Checked, RTSEnable = System.Windows.Forms.CheckState.Unchecked, BreakStatus = System.Windows.Forms.CheckState.Checked });
+                Assert.Equal("DTR Enabled = True  RTS Enabled = False  Break Status = True", info);
+                Assert.True(core.IsConnected);
+                Assert.StartsWith("Linked | Port: " + port + " | Baud Rate: 115200 | Data Bits: 8 | Parity: None | DTC: None | Recv:0/0 | Send: 9/2", core.GetStatusString());
+
+                core.Close(true);
+                Assert.Equal(LinkStatus.Disconnected, core.LinkStatus);
+                PrireMexCore again = new PrireMexCore();
+                again.Open(new PortData(port));
+                Assert.True(again.IsConnected);
+                again.Close(true);
+                Assert.Null(refused);
+            }
+            finally
+            {
+                watch.Dispose();
+                socat.Kill();
+                Directory.Delete(folder, true);
+            }
+        }
+
         static string OpenSsl(string arguments)
         {
             ProcessStartInfo start = new ProcessStartInfo("openssl", arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };

@@ -40,7 +40,7 @@ namespace PrireMex.Tests
         /// <summary>
         /// Once a form that matches is shown (a modal dialog opened later), act runs on it.
         /// </summary>
-        public static void OnDialog(Func<Form, bool> match, Action<Form> act)
+        public static System.Windows.Forms.Timer OnDialog(Func<Form, bool> match, Action<Form> act)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer() { Interval = 50 };
             timer.Tick += (s, e) =>
@@ -51,6 +51,7 @@ namespace PrireMex.Tests
                 act(form);
             };
             timer.Start();
+            return timer;
         }
 
         public static void OnDialog<T>(Action<T> act) where T : Form
