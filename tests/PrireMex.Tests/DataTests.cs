@@ -8,20 +8,8 @@ using Xunit;
 
 namespace PrireMex.Tests
 {
-    public class DataTests : IDisposable
+    public class DataTests : FolderTests
     {
-        private readonly string mFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-
-        public DataTests()
-        {
-            Directory.CreateDirectory(mFolder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(mFolder, true);
-        }
-
         static LinkData[] EachLinkType()
         {
             return new LinkData[] {

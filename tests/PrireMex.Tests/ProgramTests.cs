@@ -14,20 +14,9 @@ namespace PrireMex.Tests
     /// <summary>
     /// RunCopFile, the EchoPlugin plug-in and ConsoleTest, with the README's example files.
     /// </summary>
-    public class ProgramTests : IDisposable
+    public class ProgramTests : FolderTests
     {
-        private readonly string mFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
         private readonly string mRunCopFile = TestHelpers.BuiltProgram("004_PrireMex/src/RunCopFile", "RunCopFile.exe");
-
-        public ProgramTests()
-        {
-            Directory.CreateDirectory(mFolder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(mFolder, true);
-        }
 
         /// <summary>
         /// An example file with its link pointed at the given port of this machine.

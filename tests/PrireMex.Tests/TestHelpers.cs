@@ -72,6 +72,24 @@ namespace PrireMex.Tests
     }
 
     /// <summary>
+    /// Tests that write files get a folder of their own, removed afterwards.
+    /// </summary>
+    public abstract class FolderTests : IDisposable
+    {
+        protected readonly string mFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+
+        protected FolderTests()
+        {
+            Directory.CreateDirectory(mFolder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(mFolder, true);
+        }
+    }
+
+    /// <summary>
     /// Gathers what a core receives, as ISO-8859-1 text.
     /// </summary>
     class Received

@@ -140,6 +140,17 @@ namespace PrireMex.Tests
             Gui.Connect(dialog, LinkType.UDP, "Ip", "127.0.0.1", "InPort", CorePort, "OutPort", PeerPort);
         }
 
+        /// <summary>
+        /// File > Open COP File, then the connection dialog it opens, answered with the peer's link.
+        /// </summary>
+        public void OpenCopFile(string path)
+        {
+            Gui.OnFileDialog(path);
+            Gui.OnDialog<frmSelectLinkType>(ConnectToPeer);
+            Gui.Menu(Form, "openCOPFileToolStripMenuItem").PerformClick();
+            Assert.True(Gui.Until(() => Form.Text.EndsWith(System.IO.Path.GetFileName(path)) && Core.IsConnected));
+        }
+
         public CopFile Config
         {
             get { return (CopFile)typeof(frmMain).GetField("mConfig", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Form); }

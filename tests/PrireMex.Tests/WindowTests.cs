@@ -16,20 +16,8 @@ namespace PrireMex.Tests
     /// <summary>
     /// The main window, its controls and dialogs, under Xvfb.
     /// </summary>
-    public class WindowTests : IDisposable
+    public class WindowTests : FolderTests
     {
-        private readonly string mFolder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-
-        public WindowTests()
-        {
-            Directory.CreateDirectory(mFolder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(mFolder, true);
-        }
-
         static CommonData Text(string text)
         {
             return new CommonData() { Name = text, Format = emViewFormat.Text, Content = TestHelpers.Latin1.GetBytes(text) };
@@ -256,10 +244,7 @@ namespace PrireMex.Tests
             string path = SaveCop(cop);
             using (MainWindow window = new MainWindow())
             {
-                Gui.OnFileDialog(path);
-                Gui.OnDialog<frmSelectLinkType>(window.ConnectToPeer);
-                Gui.Menu(window.Form, "openCOPFileToolStripMenuItem").PerformClick();
-                Assert.True(Gui.Until(() => window.Form.Text.EndsWith("test.cop") && window.Core.IsConnected));
+                window.OpenCopFile(path);
 
                 ListView list = window.Find<ListView>("lstData");
                 Assert.Equal(3, list.Items.Count);
@@ -310,10 +295,7 @@ namespace PrireMex.Tests
             string path = SaveCop(cop);
             using (MainWindow window = new MainWindow())
             {
-                Gui.OnFileDialog(path);
-                Gui.OnDialog<frmSelectLinkType>(window.ConnectToPeer);
-                Gui.Menu(window.Form, "openCOPFileToolStripMenuItem").PerformClick();
-                Assert.True(Gui.Until(() => window.Form.Text.EndsWith("test.cop") && window.Core.IsConnected));
+                window.OpenCopFile(path);
 
                 Gui.Menu(window.Form, "menuStartAutoSend").PerformClick();
                 Assert.True(window.PeerGot("started"));
