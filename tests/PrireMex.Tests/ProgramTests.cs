@@ -103,6 +103,9 @@ namespace PrireMex.Tests
                     s.ReadTimeout = 5000;
                     byte[] buffer = new byte[100];
                     Assert.Equal("marco", Encoding.ASCII.GetString(buffer, 0, s.Read(buffer, 0, buffer.Length)));
+                    // Stop aborts the send thread, and an abort inside a send drops the link, so the
+                    // echo's send is let finish first.
+                    Thread.Sleep(200);
                     core.StopAutoSend();
                 }
                 Assert.True(TestHelpers.WaitFor(() => core.LinkStatus == LinkStatus.Listening));
