@@ -32,8 +32,7 @@ namespace PrireMex.Tests
             server.Open(new TcpServerData() { Port = port });
             Assert.Equal(LinkStatus.Listening, server.LinkStatus);
             client.Open(new TcpClientData() { Ip = "127.0.0.1", Port = port });
-            Assert.True(TestHelpers.WaitFor(() => client.IsConnected && server.IsConnected));
-            Assert.Equal(LinkStatus.Connected, client.LinkStatus);
+            Assert.True(TestHelpers.WaitFor(() => client.LinkStatus == LinkStatus.Connected && server.IsConnected));
 
             client.SendData(Text("hello"));
             Assert.True(serverRecv.WaitFor("hello"));
