@@ -33,19 +33,7 @@ namespace PrireMex.Tests
             public Peer(TcpListener listener)
             {
                 mStream = listener.AcceptTcpClient().GetStream();
-                Thread reader = new Thread(() =>
-                {
-                    byte[] buffer = new byte[1024];
-                    int n;
-                    try
-                    {
-                        while ((n = mStream.Read(buffer, 0, buffer.Length)) > 0)
-                            lock (mText) mText.Append(Encoding.ASCII.GetString(buffer, 0, n));
-                    }
-                    catch (IOException) { }
-                });
-                reader.IsBackground = true;
-                reader.Start();
+                TestHelpers.ReadInBackground(mStream, mText);
             }
 
             public string Text { get { lock (mText) return mText.ToString(); } }

@@ -148,19 +148,7 @@ namespace PrireMex.Tests
             {
                 Assert.True(TestHelpers.WaitFor(() => File.Exists(port) && File.Exists(other)));
                 StringBuilder arrived = new StringBuilder();
-                FileStream otherEnd = new FileStream(other, FileMode.Open, FileAccess.Read);
-                Thread reader = new Thread(() =>
-                {
-                    byte[] buffer = new byte[100];
-                    int n;
-                    try
-                    {
-                        while ((n = otherEnd.Read(buffer, 0, buffer.Length)) > 0)
-                            lock (arrived) arrived.Append(Encoding.ASCII.GetString(buffer, 0, n));
-                    }
-                    catch (IOException) { }
-                }) { IsBackground = true };
-                reader.Start();
+                TestHelpers.ReadInBackground(new FileStream(other, FileMode.Open, FileAccess.Read), arrived);
                 PrireMexCore core = new PrireMexCore();
                 string info = null;
                 core.LineStatusChanged += (s, e) => info = e.Info;

@@ -59,6 +59,25 @@ namespace PrireMex.Tests
             }
         }
 
+        /// <summary>
+        /// Appends what arrives on the stream to text, on a background thread, until it ends.
+        /// </summary>
+        public static void ReadInBackground(Stream stream, StringBuilder text)
+        {
+            Thread reader = new Thread(() =>
+            {
+                byte[] buffer = new byte[1024];
+                int n;
+                try
+                {
+                    while ((n = stream.Read(buffer, 0, buffer.Length)) > 0)
+                        lock (text) text.Append(Encoding.ASCII.GetString(buffer, 0, n));
+                }
+                catch (IOException) { }
+            }) { IsBackground = true };
+            reader.Start();
+        }
+
         public static bool WaitFor(Func<bool> condition, int timeoutMs = 5000)
         {
             DateTime end = DateTime.Now.AddMilliseconds(timeoutMs);
