@@ -249,9 +249,15 @@ namespace PrireMex.Tests
                 ListView list = window.Find<ListView>("lstData");
                 Assert.Equal(3, list.Items.Count);
                 Assert.Equal("two", list.Items[1].SubItems[2].Text);
+                ctlPalSendDataList panel = window.Find<ctlPalSendDataList>("ctlSendDataList1");
+                foreach (string name in new[] { "btnSend", "btnAdd" })
+                {
+                    Button button = Gui.Find<Button>(panel, name);
+                    Assert.True(panel.ClientRectangle.Contains(panel.RectangleToClient(button.RectangleToScreen(button.ClientRectangle))), name);
+                }
                 list.Items[2].Selected = true;
                 list.Items[0].Selected = true;
-                Gui.Find<Button>(window.Find<ctlPalSendDataList>("ctlSendDataList1"), "btnSend").PerformClick();
+                Gui.Find<Button>(panel, "btnSend").PerformClick();
                 Assert.True(window.PeerGot("onethree"));
 
                 window.Find<RichTextBox>("txtQuickSend").Text = "added";

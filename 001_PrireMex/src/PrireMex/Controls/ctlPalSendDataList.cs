@@ -89,15 +89,16 @@ namespace PrireMex.Controls
             this.btnAdd.Size = new Size(75, 23);
             this.btnAdd.Text = "Add";
             this.btnAdd.Click += new EventHandler(this.btnAdd_Click);
+            this.groupBox1.Size = new Size(500, 160);
             this.groupBox1.Controls.Add(this.lstData);
             this.groupBox1.Controls.Add(this.btnSend);
             this.groupBox1.Controls.Add(this.btnAdd);
             this.groupBox1.Dock = DockStyle.Fill;
             this.groupBox1.Name = "groupBox1";
             this.groupBox1.Text = "Send Data List";
+            this.Size = new Size(500, 160);
             this.Controls.Add(this.groupBox1);
             this.Name = "ctlPalSendDataList";
-            this.Size = new Size(500, 160);
             this.groupBox1.ResumeLayout(false);
             this.ResumeLayout(false);
         }
