@@ -88,10 +88,15 @@ namespace PrireMex.Tests
                 {
                     int typeCount = 0;
                     LinkType shownFirst = LinkType.Close;
+                    bool labelsBesideFields = true;
                     Gui.OnDialog<frmSelectLinkType>(d =>
                     {
                         typeCount = Gui.Find<ComboBox>(d, "cmbLinkType").Items.Count;
                         shownFirst = d.Data.Type;
+                        Gui.Find<ComboBox>(d, "cmbLinkType").SelectedIndex = (int)link[0];
+                        Control.ControlCollection rows = Gui.Find<TableLayoutPanel>(d, "tblSettings").Controls;
+                        for (int i = 0; i < rows.Count; i += 2)
+                            labelsBesideFields &= Math.Abs(rows[i].Top - rows[i + 1].Top) < rows[i + 1].Height;
                         object[] settings = new object[link.Length - 2];
                         Array.Copy(link, 2, settings, 0, settings.Length);
                         Gui.Connect(d, (LinkType)link[0], settings);
@@ -101,6 +106,7 @@ namespace PrireMex.Tests
 
                     Assert.Equal(7, typeCount);
                     Assert.Equal(last, shownFirst);
+                    Assert.True(labelsBesideFields, link[0].ToString());
                     Assert.True(Gui.Until(() => window.Status.StartsWith((string)link[1])), window.Status);
                     Assert.Contains(((LinkType)link[0]).ToString().ToUpper(), window.Status.ToUpper());
                 }

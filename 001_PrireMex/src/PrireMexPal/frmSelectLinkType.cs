@@ -86,6 +86,7 @@ namespace PrireMexPal
                 tblSettings.Controls.Add(new Label() { Text = field.Name, AutoSize = true, Anchor = AnchorStyles.Left });
                 tblSettings.Controls.Add(editor);
             }
+            tblSettings.RowCount = tblSettings.Controls.Count / 2 + 1;
         }
 
         private void cmbLinkType_SelectedIndexChanged(object sender, EventArgs e)
