@@ -91,9 +91,10 @@ namespace PrireMex.Tests
                     bool labelsBesideFields = true;
                     Gui.OnDialog<frmSelectLinkType>(d =>
                     {
-                        typeCount = Gui.Find<ComboBox>(d, "cmbLinkType").Items.Count;
+                        ComboBox types = Gui.Find<ComboBox>(d, "cmbLinkType");
+                        typeCount = types.Items.Count;
                         shownFirst = d.Data.Type;
-                        Gui.Find<ComboBox>(d, "cmbLinkType").SelectedIndex = (int)link[0];
+                        types.SelectedIndex = (int)link[0];
                         Control.ControlCollection rows = Gui.Find<TableLayoutPanel>(d, "tblSettings").Controls;
                         for (int i = 0; i < rows.Count; i += 2)
                             labelsBesideFields &= Math.Abs(rows[i].Top - rows[i + 1].Top) < rows[i + 1].Height;
