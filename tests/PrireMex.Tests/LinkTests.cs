@@ -29,6 +29,9 @@ namespace PrireMex.Tests
             Received serverRecv = new Received(server);
             Received clientRecv = new Received(client);
 
+            // A refused connect is reported as Disconnected.
+            client.Open(new TcpClientData() { Ip = "127.0.0.1", Port = port });
+            Assert.True(TestHelpers.WaitFor(() => client.LinkStatus == LinkStatus.Disconnected));
             server.Open(new TcpServerData() { Port = port });
             Assert.Equal(LinkStatus.Listening, server.LinkStatus);
             client.Open(new TcpClientData() { Ip = "127.0.0.1", Port = port });
@@ -44,8 +47,12 @@ namespace PrireMex.Tests
             client.Close(true);
             Assert.Equal(LinkStatus.Disconnected, client.LinkStatus);
             Assert.True(TestHelpers.WaitFor(() => server.LinkStatus == LinkStatus.Listening));
+            // The client sees the server close.
+            client.Open(new TcpClientData() { Ip = "127.0.0.1", Port = port });
+            Assert.True(TestHelpers.WaitFor(() => server.IsConnected));
             server.Close(true);
             Assert.Equal(LinkStatus.Disconnected, server.LinkStatus);
+            Assert.True(TestHelpers.WaitFor(() => client.LinkStatus == LinkStatus.Disconnected));
         }
 
         [Fact]

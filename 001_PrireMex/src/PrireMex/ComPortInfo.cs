@@ -261,13 +261,11 @@ namespace PrireMex
 			int KEY_READ = 0x00020019;
 
 			IntPtr hDeviceRegistryKey = SetupDiOpenDevRegKey(_deviceInfoSet, devData, DICS_FLAG_GLOBAL, 0, DIREG_DEV, KEY_READ);
-			// Comparing through ToInt32 throws OverflowException for a handle above 32 bits in a
-			// 64-bit process.
-			if (hDeviceRegistryKey.ToInt32() != INVALID_HANDLE_VALUE)
+			// Compared through ToInt64, which holds a handle of either process width.
+			if (hDeviceRegistryKey.ToInt64() != INVALID_HANDLE_VALUE)
 			{
-				// lpcbData is a byte count. The 256 passed in is larger than the builder's default
-				// capacity of 16 characters, so RegQueryValueEx can write past the buffer.
-				StringBuilder sb = new StringBuilder();
+				// lpcbData is a byte count: 256 bytes are the builder's 128 UTF-16 characters.
+				StringBuilder sb = new StringBuilder(128);
 				uint size = 256;
 				uint lpType;
 				int res = RegQueryValueEx(hDeviceRegistryKey, "PortName", 0, out lpType, sb, ref size);
@@ -328,7 +326,7 @@ namespace PrireMex
 					IntPtr.Zero,
 					DIGCF_PRESENT | DIGCF_DEVICEINTERFACE);
 
-				if (hdwSerial.ToInt32() != INVALID_HANDLE_VALUE)
+				if (hdwSerial.ToInt64() != INVALID_HANDLE_VALUE)
 				{
 					bool flag = true;
 					int memberIndex = 0;

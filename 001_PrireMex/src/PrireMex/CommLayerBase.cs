@@ -213,11 +213,14 @@ namespace PrireMex
 		/// <param name="e"></param>
 		public void MyDataReceived(Object sender, DataReceivedEventArgs e)
 		{
-			// Bytes are counted before dispatch. BeginInvoke runs the handlers on a thread-pool
+			// Bytes are counted before dispatch. BeginInvoke runs each handler on a thread-pool
 			// thread, so the reader does not wait for them, and two chunks may be handled in
-			// either order.
+			// either order. With no handler the data is only counted.
 			mDataRecInfo.AddData(e.Data.Length);
-			mDataReceived.BeginInvoke(sender, e, null, null);
+			DataReceivedEventHandler handlers = mDataReceived;
+			if (handlers != null)
+				foreach (DataReceivedEventHandler handler in handlers.GetInvocationList())
+					handler.BeginInvoke(sender, e, null, null);
 		}
 
 		#endregion

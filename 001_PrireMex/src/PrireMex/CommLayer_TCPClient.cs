@@ -74,6 +74,9 @@ namespace PrireMex
 		/// </summary>
 		public override void Open()
 		{
+			// A reopened link starts a new read loop in plain mode.
+			mClosed = false;
+			TLSMode = false;
 			bool result = Connect(Host,Port);
 		}
 
@@ -121,9 +124,9 @@ namespace PrireMex
 		}
 
 		/// <summary>
-		/// Runs on a thread-pool callback. A failed connect throws from EndConnect and is only
-		/// written to debug output. The reading thread starts only when the socket reports
-		/// connected.
+		/// Runs on a thread-pool callback. A failed connect throws from EndConnect, is written to
+		/// debug output and reported as Disconnected. The reading thread starts only when the
+		/// socket reports connected.
 		/// </summary>
 		public void OnConnected(IAsyncResult asyn)
 		{
@@ -150,6 +153,7 @@ namespace PrireMex
 			catch(Exception exception)
 			{
 				Debug.WriteLine(exception.ToString());
+				ChangeLinkStatus(LinkStatus.Disconnected);
 			}
 		}
 
@@ -183,6 +187,11 @@ namespace PrireMex
 								mData = new byte[num];
 								Array.Copy(buffer,this.mData,num);
 								MyDataReceived(this, new DataReceivedEventArgs(mData));
+							}
+							else
+							{
+								// Readable with nothing to read: the peer has closed.
+								mClosed = true;
 							}
 						}
 					}

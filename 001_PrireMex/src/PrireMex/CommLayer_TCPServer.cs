@@ -159,7 +159,8 @@ namespace PrireMex
 				if( se.ErrorCode == 10054)
 				{
 					string msg = "Client " + theSockId.m_clientNumber + " Disconnected" + "\n";
-					// Nulled rather than removed so other clients keep their index.
+					// Closed, and nulled rather than removed so other clients keep their index.
+					theSockId.m_currentSocket.Close();
 					mWorkerSocketList[theSockId.m_clientNumber - 1] = null;
 					Connect();
 				}
@@ -224,6 +225,7 @@ namespace PrireMex
 				}
 			}
 			mWorkerSocketList.Clear();
+			mClientCount = 0;
 			ChangeLinkStatus(LinkStatus.Disconnected);
 		}
 
