@@ -70,6 +70,8 @@ namespace PrireMex.Tests
             Assert.Equal("mylog", loaded.LogFile.LogFileName);
             Assert.Equal("item", ((CommonData)loaded.SendDataList.GetItem(0)).Name);
             Assert.Equal("P.T", ((PlugInRule)loaded.RuleDataList.GetItem(0)).PluginTypeName);
+            File.WriteAllText(path, "<Configuration><Options>broken");
+            Assert.False(new Configuration().Load(path));
         }
 
         [Fact]
@@ -123,9 +125,14 @@ namespace PrireMex.Tests
             ((CustomizedItem)frame.Items.GetItem(0)).CommonData.Content = new byte[] { 0xAA };
             ((CustomizedItem)frame.Items.GetItem(2)).CommonData.Content = new byte[] { 1, 2, 3 };
 
-            frame.UpdateValue(new Configuration());
+            Guid[] covered = { ((CustomizedItem)frame.Items.GetItem(0)).Guid, ((CustomizedItem)frame.Items.GetItem(2)).Guid };
+            frame.Items.AppendItem(new CustomizedVar(CustomizedVar.VarType.Length, covered) { Format = CustomizedVar.OutputFormat.Word });
+            frame.Items.AppendItem(new CustomizedVar(CustomizedVar.VarType.AutoIncreasement, new Guid[0]));
 
-            Assert.Equal("AA 04 01 02 03 4F", frame.Data.GetViewString());
+            frame.UpdateValue(new Configuration());
+            Assert.Equal("AA 04 01 02 03 4F 00 04 01", frame.Data.GetViewString());
+            frame.UpdateValue(new Configuration());
+            Assert.Equal("AA 04 01 02 03 4F 00 04 02", frame.Data.GetViewString());
         }
 
         [Fact]

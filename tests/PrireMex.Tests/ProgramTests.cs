@@ -110,6 +110,10 @@ namespace PrireMex.Tests
                 }
                 Assert.True(TestHelpers.WaitFor(() => core.LinkStatus == LinkStatus.Listening));
                 core.Close(true);
+                // A copy of the rule answers as the rule does.
+                BaseRule copy = (BaseRule)cop.RuleDataList.GetItem(0).Copy();
+                Assert.True(copy.IsRuleValid && copy.Match(new AutoSendMessage() { Action = emActionEventType.ActionNone, HasReceiveData = true, data = new CommonData() { Content = Encoding.ASCII.GetBytes("polo") } }));
+                Assert.Equal("polo", Encoding.ASCII.GetString(copy.GetSendData()[0].data.Content));
             }
             finally
             {

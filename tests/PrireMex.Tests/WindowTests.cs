@@ -289,6 +289,16 @@ namespace PrireMex.Tests
                 Gui.Menu(window.Form, "menuDecimal").PerformClick();
                 window.PeerSends("AB");
                 Assert.True(Gui.Until(() => window.Log.Contains("65 66")));
+                // Lines break after each CR: one after a lone first CR byte, one split over chunks.
+                window.Config.Options.CRstring = "0D 0A";
+                window.Config.LogWindowOptions.LineBreakOnCarriageReturn = true;
+                Gui.Menu(window.Form, "menuHex").PerformClick();
+                window.PeerSends("A\r\r\nB");
+                Assert.True(Gui.Until(() => window.Log.Replace("\r", "").Contains("41 0D 0D 0A\n42")));
+                window.PeerSends("C\r");
+                Assert.True(Gui.Until(() => window.Log.Contains("43 0D")));
+                window.PeerSends("\nD");
+                Assert.True(Gui.Until(() => window.Log.Replace("\r", "").Contains("0A\n44")));
 
                 string log = Path.Combine(mFolder, "saved.log");
                 Gui.OnFileDialog(log);

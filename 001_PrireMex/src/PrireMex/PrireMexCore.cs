@@ -199,7 +199,7 @@ namespace PrireMex
 
       if (AutoSendStatus == emPlayStatus.running)
       {
-        mAutoSendRecvQueue.Enqueue(e.Data);
+        lock (mAutoSendRecvQueue) mAutoSendRecvQueue.Enqueue(e.Data);
       }
 
       if (DataReceived != null)
@@ -544,7 +544,7 @@ namespace PrireMex
     /// </summary>
     public void AutoSendProc()
     {
-      mAutoSendDataQueue.Clear();
+      lock (mAutoSendDataQueue) mAutoSendDataQueue.Clear();
       
       mAutoSendDataThread = new Thread(new ThreadStart(AutoSendDataThread));
       mAutoSendDataThread.IsBackground = true;
@@ -585,9 +585,12 @@ namespace PrireMex
           {
             ST_SendData[] sendData = rule.GetSendData();
             int index;
-            for (index = 0; index < sendData.Length; index++)
+            lock (mAutoSendDataQueue)
             {
-              mAutoSendDataQueue.Enqueue(sendData[index]);
+              for (index = 0; index < sendData.Length; index++)
+              {
+                mAutoSendDataQueue.Enqueue(sendData[index]);
+              }
             }
 
             StringBuilder infoString = new StringBuilder();
@@ -627,16 +630,19 @@ namespace PrireMex
       msg.Action = emActionEventType.ActionNone;
       msg.IsPaused = (mAutoSendStatus == emPlayStatus.pause);
 
-      if (mAutoSendRecvQueue.Count == 0)
+      lock (mAutoSendRecvQueue)
       {
-        msg.HasReceiveData = false;
-      }
-      else
-      {
-        // Data dequeued while paused is consumed but reported as absent, so rules never see it.
-        msg.HasReceiveData = !msg.IsPaused;
-        msg.data = new CommonData();
-        msg.data.Content = (byte[])mAutoSendRecvQueue.Dequeue();
+        if (mAutoSendRecvQueue.Count == 0)
+        {
+          msg.HasReceiveData = false;
+        }
+        else
+        {
+          // Data dequeued while paused is consumed but reported as absent, so rules never see it.
+          msg.HasReceiveData = !msg.IsPaused;
+          msg.data = new CommonData();
+          msg.data.Content = (byte[])mAutoSendRecvQueue.Dequeue();
+        }
       }
     }
     /// <summary>
@@ -652,10 +658,13 @@ namespace PrireMex
 	Debug.WriteLine("Auto Send Data Thread live");
 	Thread.Sleep(10);
 	
-        if (mAutoSendDataQueue.Count != 0)
+        lock (mAutoSendDataQueue)
         {
-          PrireMex.Data.ST_SendData data = (PrireMex.Data.ST_SendData)mAutoSendDataQueue.Dequeue();
-          sendList.Add(data);
+          if (mAutoSendDataQueue.Count != 0)
+          {
+            PrireMex.Data.ST_SendData data = (PrireMex.Data.ST_SendData)mAutoSendDataQueue.Dequeue();
+            sendList.Add(data);
+          }
 		}
         DateTime time = DateTime.Now;
         int length = sendList.Count;

@@ -267,10 +267,11 @@ namespace PrireMex.Data
                 return false;
             }
 
+            bool ret = false;
             try
             {
                 XmlReader reader = XmlReader.Create(filename);
-                Load(reader);
+                ret = Load(reader);
                 reader.Close();
             }
             catch (Exception e)
@@ -279,7 +280,7 @@ namespace PrireMex.Data
                 return false;
             }
 
-            return true;
+            return ret;
         }
 
         public bool Load()

@@ -244,10 +244,11 @@ namespace PrireMex.Controls
             Array.Copy(data, temp, data.Length);
 
             StringBuilder sb = new StringBuilder();
+            byte[] combine = null;
 
             if (CRBuffer != null)
             {
-                byte[] combine = new byte[CRBuffer.Length + data.Length];
+                combine = new byte[CRBuffer.Length + data.Length];
                 Array.Copy(CRBuffer, combine, CRBuffer.Length);
                 Array.Copy(data, 0, combine, CRBuffer.Length, data.Length);
 
@@ -298,11 +299,12 @@ namespace PrireMex.Controls
 
             }
             // CRBuffer is still set only when no CR was found in combine. The whole chunk then
-            // continues the open line.
+            // continues the open line, and CRBuffer grows to that line.
             if (CRBuffer != null)
             {
                 string show2 = CommonData.GetViewString(data, mConfig.ViewStatus.ViewFormat);
                 sb.Append(show2);
+                CRBuffer = combine;
                 return sb.ToString();
             }
             int preIndex = -1;
@@ -342,8 +344,8 @@ namespace PrireMex.Controls
                         string show = CommonData.GetViewString(t, mConfig.ViewStatus.ViewFormat);
                         sb.AppendLine(show);
                         preIndex = crIndex;
+                        i = i + crString.Length - 1;
                     }
-                    i = i + crString.Length - 1;
                 }
             }
             // When the data ends exactly on a CR, nothing is buffered and CRBuffer stays null.

@@ -229,9 +229,10 @@ namespace PrireMex.Data
             else if (config.Options.CheckSumMethod == ByteLib.emCheckSumMethod.CRC16CCITT && mType == VarType.Checksum)
             {
                 mCommonData.Content = CalculateCRC16CCITT(data);
-                // The CRC bytes are reversed when littleEndia is set, so the endianness choice
-                // applies even though Format is not consulted.
-                if (mEndianess == enumEndianess.littleEndia)
+                // The CRC bytes come in machine order and are reversed when that is not the
+                // chosen order, so the endianness choice applies even though Format is not
+                // consulted.
+                if ((mEndianess == enumEndianess.bigEndian) == BitConverter.IsLittleEndian)
                 {
                     Array.Reverse(mCommonData.Content);
                 }
@@ -239,7 +240,7 @@ namespace PrireMex.Data
             else if (config.Options.CheckSumMethod == ByteLib.emCheckSumMethod.CRC16Standard && mType == VarType.Checksum)
             {
                 mCommonData.Content = CalculateCRC16Standard(data);
-                if (mEndianess == enumEndianess.littleEndia)
+                if ((mEndianess == enumEndianess.bigEndian) == BitConverter.IsLittleEndian)
                 {
                     Array.Reverse(mCommonData.Content);
                 }
@@ -259,6 +260,9 @@ namespace PrireMex.Data
                 // Length counts covered bytes, e.g. a 2-byte header plus 5 content bytes gives 7.
                 if (mType == VarType.Length)
                     value = dataCollection.Count;
+                // The counters step from the byte they output last.
+                if (mType == VarType.AutoIncreasement || mType == VarType.AutoDecreasement)
+                    value = ((mCommonData.Content.Length > 0) ? mCommonData.Content[0] : 0) + ((mType == VarType.AutoIncreasement) ? 1 : -1);
 
                 if (mFormat == OutputFormat.Byte)
                 {
@@ -266,17 +270,16 @@ namespace PrireMex.Data
                 }
                 if (mFormat == OutputFormat.Word)
                 {
-                    // BitConverter uses machine byte order, so on a little-endian host bigEndian
-                    // and littleEndia give the opposite byte layouts of what the names say; the
-                    // reverse swaps them, e.g. 7 as Word is 07 00 when bigEndian.
+                    // BitConverter uses machine byte order; the bytes are reversed when that is
+                    // not the chosen order, e.g. 7 as Word is 00 07 when bigEndian.
                     mCommonData.Content = BitConverter.GetBytes((short)value);
-                    if (mEndianess == enumEndianess.littleEndia)
+                    if ((mEndianess == enumEndianess.bigEndian) == BitConverter.IsLittleEndian)
                         Array.Reverse(mCommonData.Content);
                 }
                 if (mFormat == OutputFormat.Dword)
                 {
                     mCommonData.Content = BitConverter.GetBytes((int)value);
-                    if (mEndianess == enumEndianess.littleEndia)
+                    if ((mEndianess == enumEndianess.bigEndian) == BitConverter.IsLittleEndian)
                         Array.Reverse(mCommonData.Content);
                 }
                 if (mFormat == OutputFormat.DecString)

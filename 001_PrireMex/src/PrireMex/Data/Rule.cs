@@ -434,6 +434,8 @@ namespace PrireMex.Data
         {
             PlugInRule p = new PlugInRule();
             p.PluginPath = this.PluginPath;
+            p.PluginTypeName = this.PluginTypeName;
+            p.IsValid = this.IsValid;
             p.IsAlways = this.IsAlways;
             p.IsDelay = this.IsDelay;
             p.DelayTime = this.DelayTime;

@@ -39,7 +39,8 @@ namespace PrireMex.Controls.Terminal_Control.Terminal
         {
             System.Diagnostics.Debug.WriteLine("Write(byte[] data, int offset, int length)");
             CommonData cd = new CommonData();
-            cd.Content = data;
+            cd.Content = new byte[length];
+            System.Array.Copy(data, offset, cd.Content, 0, length);
 
             if (mCore != null)
             {
