@@ -38,15 +38,20 @@ namespace ConsoleTest
             ProcessStartInfo s = new ProcessStartInfo(strCmdLine);
             s.Arguments = " s_client -host smtp.gmail.com -port 587 -starttls smtp";
             // Redirecting the standard streams requires UseShellExecute to be false; otherwise
-            // Start throws.
+            // Start throws. The client's output and errors are read and printed as they come;
+            // its input stays the console's, so what is typed goes to the client.
             s.UseShellExecute = false;
             s.RedirectStandardOutput = true;
-            s.RedirectStandardInput = true;
+            s.RedirectStandardInput = false;
             s.RedirectStandardError = true;
             s.WindowStyle = ProcessWindowStyle.Normal;
             s.CreateNoWindow = true;
             mProcess.StartInfo = s;
+            mProcess.OutputDataReceived += OutputHandler;
+            mProcess.ErrorDataReceived += OutputHandler;
             mProcess.Start();
+            mProcess.BeginOutputReadLine();
+            mProcess.BeginErrorReadLine();
             // Blocks Open, and so Main, until the openssl client process exits.
             mProcess.WaitForExit();
         }
