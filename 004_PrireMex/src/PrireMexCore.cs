@@ -17,14 +17,15 @@ namespace PrireMex
 	public class PrireMexCore 
 	{
 		/// <summary>
-		/// Set only around a threaded send by SendDataThread(object). While it is true, SendData
-		/// refuses new data and the auto-send sender waits.
+		/// Set by SendData before it starts a threaded send and cleared by SendDataThread(object)
+		/// when that send ends. While it is true, SendData refuses new data and the auto-send
+		/// sender waits.
 		/// </summary>
 		bool mIsSending = false;
 		bool mIsWaiting = false;
 		/// <summary>
-		/// The event is raised on the thread that changes the flag, which is the send worker, not
-		/// the UI thread.
+		/// The event is raised on the thread that changes the flag: the caller of SendData when it
+		/// is set, the send worker when it is cleared.
 		/// </summary>
 		private void SetSendingStatus(bool sending)
 		{
@@ -356,6 +357,7 @@ namespace PrireMex
 			{
 				mAutoSendThread.Abort();
 				mAutoSendThread.Join();			
+				AutoSendStatus = emPlayStatus.stop;
 			}			
 			if (mCommLayer != null)
 			{
@@ -385,7 +387,7 @@ namespace PrireMex
 			}
 			if (AutoSendStatus == emPlayStatus.running)
 			{
-				mAutoSendRecvQueue.Enqueue(e.Data);
+				lock (mAutoSendRecvQueue) mAutoSendRecvQueue.Enqueue(e.Data);
 			}
 			
 			// Forwarded to subscribers whatever the auto-send state.
@@ -429,16 +431,16 @@ namespace PrireMex
 			{
 				if (data.Format == emViewFormat.WaitPeriod)
 				{
-					// Spins on time-of-day milliseconds; Sleep(0) only yields, so a core stays
+					// Spins on the clock's milliseconds; Sleep(0) only yields, so a core stays
 					// busy. For example, starting at 10:00:00.000 with a period of 1500, it
 					// returns at the first check after 10:00:01.500.
 					bool end = true;
-					TimeSpan curSpan = DateTime.Now.TimeOfDay;
+					DateTime curSpan = DateTime.Now;
 					double period = data.WaitInfo.WaitPeriodInMilliSeconds;
 					while (end)
 					{
-						TimeSpan newSpan = DateTime.Now.TimeOfDay;
-						if (newSpan.TotalMilliseconds - curSpan.TotalMilliseconds > period)
+						DateTime newSpan = DateTime.Now;
+						if ((newSpan - curSpan).TotalMilliseconds > period)
 						{
 							end = false;
 						}
@@ -517,12 +519,13 @@ namespace PrireMex
 		/// <param name="data"></param>
 		public void SendFileSync(CommonData data)
 		{
+			FileStream fs = null;
 			try
 			{
 				// The file is streamed in BLOCK_SIZE chunks. For 1100 bytes that is 512, 512 and
 				// 76; the next pass computes 0 and ends the loop. An empty file writes nothing.
 				// Errors are only logged, and the end time is then not set.
-				FileStream fs = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
+				fs = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
 				int totalLength = (int)fs.Length;
 				DateTime curTime = DateTime.Now;
 				mAutoSendMessage.LastSendBegin = curTime;
@@ -565,6 +568,10 @@ namespace PrireMex
 			catch(Exception e)
 			{
 				Console.WriteLine(e.Message);
+			}
+			finally
+			{
+				if (fs != null) fs.Close();
 			}
 		}
 		public void SendDataSync(CommonData data)
@@ -651,6 +658,7 @@ namespace PrireMex
 					}
 				}
                 //In other condition , create a thread to run SendDataThread
+				this.SetSendingStatus(true);
 				Thread t = new Thread(new ParameterizedThreadStart(SendDataThread));
 				t.Start(data);
 			}
@@ -658,9 +666,8 @@ namespace PrireMex
 		
 		private void SendDataThread(object obj)
 		{
-			// Each called method catches its own exceptions, so the flag is cleared after a failed
-			// send too. Formats not listed are skipped.
-			this.SetSendingStatus(true);
+			// Each called method catches its own exceptions, so the flag SendData set is cleared
+			// after a failed send too. Formats not listed are skipped.
 			CommonData data = (CommonData)obj;
 			
 			switch (data.Format)
@@ -701,14 +708,14 @@ namespace PrireMex
 			}
 			else if (this.AutoSendStatus == emPlayStatus.pause)
 			{
-				mActionQueue.Enqueue(emActionEventType.ActionResume);
+				lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionResume);
 				AutoSendStatus = emPlayStatus.running;
 			}
 			else
 			{
-				mActionQueue.Clear();
+				lock (mActionQueue) mActionQueue.Clear();
 				AutoSendStatus = emPlayStatus.running;
-				mActionQueue.Enqueue(emActionEventType.ActionBegin);
+				lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionBegin);
 				mAutoSendMessage.Start();
 				mAutoSendThread = new Thread(new ThreadStart(AutoSendProc));
 				mAutoSendThread.Start();
@@ -722,7 +729,7 @@ namespace PrireMex
 		/// </summary>
 		public void AutoSendProc()
 		{
-			mAutoSendDataQueue.Clear();
+			lock (mAutoSendDataQueue) mAutoSendDataQueue.Clear();
 			mSendDataThread = new Thread(new ThreadStart(SendDataThread));
 			mSendDataThread.IsBackground = true;
 			mSendDataThread.Start();
@@ -748,7 +755,7 @@ namespace PrireMex
 					if (item.Match(msg))
 					{
 						ST_SendData data = item.GetSendData();
-						mAutoSendDataQueue.Enqueue(data);
+						lock (mAutoSendDataQueue) mAutoSendDataQueue.Enqueue(data);
 						
 						StringBuilder sb = new StringBuilder();
 						sb.Append(msg.TimeInfo.StartTime.ToShortTimeString()).Append(" ").Append(item.GetShowString());
@@ -768,25 +775,31 @@ namespace PrireMex
 			// Takes at most one action and one received buffer per call, so a burst drains one per
 			// pass. While paused, buffers are still dequeued but flagged as not received, so they
 			// are dropped.
-			if (mActionQueue.Count == 0)
+			lock (mActionQueue)
 			{
-				msg.Action = emActionEventType.ActionNone;
-			}
-			else
-			{
-				msg.Action = (emActionEventType)mActionQueue.Dequeue();
+				if (mActionQueue.Count == 0)
+				{
+					msg.Action = emActionEventType.ActionNone;
+				}
+				else
+				{
+					msg.Action = (emActionEventType)mActionQueue.Dequeue();
+				}
 			}
 			
 			msg.IsPaused = AutoSendStatus == emPlayStatus.pause;
-			if (mAutoSendRecvQueue.Count == 0)
+			lock (mAutoSendRecvQueue)
 			{
-				msg.HasReceiveData = false;
-			}
-			else
-			{
-				msg.HasReceiveData = !msg.IsPaused;
-				msg.data = new CommonData();
-				msg.data.Content = (byte[])mAutoSendRecvQueue.Dequeue();
+				if (mAutoSendRecvQueue.Count == 0)
+				{
+					msg.HasReceiveData = false;
+				}
+				else
+				{
+					msg.HasReceiveData = !msg.IsPaused;
+					msg.data = new CommonData();
+					msg.data.Content = (byte[])mAutoSendRecvQueue.Dequeue();
+				}
 			}
 			msg.Current = DateTime.Now;
 			msg.TimeInfo = mAutoSendMessage;
@@ -802,10 +815,13 @@ namespace PrireMex
 			while (AutoSendStatus != emPlayStatus.stop)
 			{
 				Thread.Sleep(10);
-				if (mAutoSendDataQueue.Count != 0)
+				lock (mAutoSendDataQueue)
 				{
-					ST_SendData tmpData = (ST_SendData)mAutoSendDataQueue.Dequeue();
-					aList.Add(tmpData);
+					if (mAutoSendDataQueue.Count != 0)
+					{
+						ST_SendData tmpData = (ST_SendData)mAutoSendDataQueue.Dequeue();
+						aList.Add(tmpData);
+					}
 				}
 					
 				// Taken once so the send pass and the removal pass agree on which items are due.
@@ -822,8 +838,8 @@ namespace PrireMex
 						SendDataSync(((ST_SendData)aList[i]).data);
 					}
 				}
-				// Pending items are taken to be in time order. Walking from the end, the first due
-				// item removes itself and everything before it.
+				// Walking from the end, each item that was due is removed; items not yet due stay
+				// pending, whatever their order.
 				for (int i = 0; i < size; i++)
 				{
 					int iToDel = size - 1 - i;
@@ -833,7 +849,7 @@ namespace PrireMex
 					}
 					if (((ST_SendData)aList[iToDel]).time < curTime)
 					{
-						aList.RemoveRange(0, iToDel + 1);
+						aList.RemoveAt(iToDel);
 					}
 				}
 			}
@@ -848,7 +864,7 @@ namespace PrireMex
 			// StartAutoSend must have run once, since mAutoSendThread is used without a null
 			// check.
 			AutoSendStatus = emPlayStatus.stop;
-			mActionQueue.Enqueue(emActionEventType.ActionStop);
+			lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionStop);
 			
 			if (mSendDataThread != null)
 			{
@@ -868,7 +884,7 @@ namespace PrireMex
 			if (AutoSendStatus == emPlayStatus.running)
 			{
 				AutoSendStatus = emPlayStatus.pause;
-				mActionQueue.Enqueue(emActionEventType.ActionPause);
+				lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionPause);
 			}
 		}
 
