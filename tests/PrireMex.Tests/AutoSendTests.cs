@@ -76,12 +76,20 @@ namespace PrireMex.Tests
             group.SendDataList.AppendItem(Text("g2"));
             group.SendDataList.AppendItem(Text("g3"));
             saved.RuleDataList.AppendItem(group);
+            GroupRule steps = new GroupRule("steps") { IsValid = true, StepEvent = new Event(new OnRecvSpecData(Text("next"))) };
+            steps.SendDataList.AppendItem(Text("s1"));
+            steps.SendDataList.AppendItem(Text("s2"));
+            saved.RuleDataList.AppendItem(steps);
+            SingleRule slow = Single(new OnRecvSpecData(Text("both")), "slow");
+            slow.DelayTime = 300;
+            saved.RuleDataList.AppendItem(slow);
+            saved.RuleDataList.AppendItem(Single(new OnRecvSpecData(Text("both")), "fast"));
             string path = Path.GetTempFileName();
             Assert.True(saved.Save(path));
             CopFile file = new CopFile();
             Assert.True(file.Load(path));
             File.Delete(path);
-            Assert.Equal(5, file.RuleDataList.GetItemCount());
+            Assert.Equal(8, file.RuleDataList.GetItemCount());
 
             PrireMexCore core = new PrireMexCore();
             core.RuleDataList = file.RuleDataList;
@@ -102,6 +110,13 @@ namespace PrireMex.Tests
             Assert.True(peer.WaitFor("g2"));
             peer.Send("step");
             Assert.True(peer.WaitFor("g3"));
+            // A group without a start event steps from its first item.
+            peer.Send("next");
+            Assert.True(peer.WaitFor("s1"));
+            // A delayed answer queued before one that is due at once is sent too.
+            peer.Send("both");
+            Assert.True(peer.WaitFor("fast"));
+            Assert.True(peer.WaitFor("slow"));
 
             core.PauseAutoSend();
             Assert.Equal(emPlayStatus.pause, core.AutoSendStatus);
@@ -118,6 +133,16 @@ namespace PrireMex.Tests
             Thread.Sleep(500);
             Assert.Equal(2, peer.Count("pong"));
             Assert.Equal(1, peer.Count("timer"));
+
+            // Closed while running, the link is opened again and the rules start again.
+            core.StartAutoSend();
+            Assert.True(peer.WaitFor("started", 2));
+            core.Close(true);
+            core.Open(file.QuickLink);
+            Peer again = new Peer(listener);
+            Assert.True(TestHelpers.WaitFor(() => core.IsConnected));
+            core.StartAutoSend();
+            Assert.True(again.WaitFor("started"));
             core.Close(true);
             listener.Stop();
         }

@@ -49,6 +49,9 @@ namespace PrireMex.Tests
                 Assert.Equal("1 2", ((CommonData)loaded.SendDataList.GetItem(0)).GetViewString());
                 Assert.Equal("echo", ((EchoRule)loaded.RuleDataList.GetItem(0)).Name);
             }
+            string broken = Path.Combine(mFolder, "broken.cop");
+            File.WriteAllText(broken, "<CopFile><QuickLink>");
+            Assert.False(new CopFile().Load(broken));
         }
 
         [Fact]

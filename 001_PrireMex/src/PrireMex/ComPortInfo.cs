@@ -20,7 +20,7 @@ namespace PrireMex
 			internal int cbSize = Marshal.SizeOf(typeof(SP_DEVINFO_DATA));
 			internal Guid classGuid = Guid.Empty; // temp
 			internal int devInst = 0; // dumy
-			internal int reserved = 0;
+			internal IntPtr reserved = IntPtr.Zero; // pointer-sized natively
 		}
 
 		[StructLayout(LayoutKind.Sequential)]
@@ -29,7 +29,7 @@ namespace PrireMex
 			internal int cbSize = Marshal.SizeOf(typeof(SP_DEVICE_INTERFACE_DATA));
 			internal Guid interfaceClassGuid = Guid.Empty; // temp
 			internal int flags = 0;
-			internal int reserved = 0;
+			internal IntPtr reserved = IntPtr.Zero; // pointer-sized natively
 		} 
 
 		/// <summary>

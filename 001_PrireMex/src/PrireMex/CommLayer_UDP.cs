@@ -35,7 +35,7 @@ namespace PrireMex
 
 		/// <summary>
 		/// Re-arms after every datagram. Empty datagrams are not passed on. Once EndReceive throws,
-		/// for example after Close, receiving stops.
+		/// for example after Close, receiving stops, unless it reports a connection reset.
 		/// </summary>
 		private void ReceiveCallback(IAsyncResult ar)
 		{
@@ -52,6 +52,10 @@ namespace PrireMex
 			catch(Exception e)
 			{
 				Debug.Print( e.Message );
+				// A reset reported for an earlier send to a closed port ends only this receive.
+				SocketException se = e as SocketException;
+				if (se != null && se.SocketErrorCode == SocketError.ConnectionReset)
+					mUdpClient.BeginReceive(new AsyncCallback(ReceiveCallback), mUdpClient);
 			}
 		}
 

@@ -213,8 +213,8 @@ namespace PrireMex
 						consoleRect.Bottom=(short)(csbi.dwCursorPosition.Y+1);
 						consoleRect.Right = 80 - 1;
 
-						// Sized to the whole screen buffer, e.g. 80x300 gives 24000 cells. The
-						// loop below indexes rows 80 cells apart.
+						// Sized to the whole screen buffer, e.g. 80x300 gives 24000 cells. Rows lie
+						// a buffer width apart, and the loop below reads 80 cells of each.
 						CHAR_INFO[] cis = new CHAR_INFO[bufferSize.X * bufferSize.Y];
 						ConsoleAPI.ReadConsoleOutput(mStdOutHandle, cis, bufferSize, bufferCoord, ref consoleRect);
 
@@ -223,7 +223,7 @@ namespace PrireMex
 						{
 							for (int j = 0; j < 80; ++j)
 							{
-								sb.Append(cis[i * 80 + j].AsciiChar);
+								sb.Append(cis[i * bufferSize.X + j].AsciiChar);
 							}
 							sb.AppendLine();
 						}
@@ -267,8 +267,8 @@ namespace PrireMex
 			{
 				mIsRunning = false;
 				// Join waits for the current poll, up to about one second, so the handle is closed
-				// only after the thread stops using it.
-				mReadingThread.Join();
+				// only after the thread stops using it. There is no thread when the start failed.
+				if (mReadingThread != null) mReadingThread.Join();
 				ConsoleAPI.CloseHandle(mStdOutHandle);
 				try
 				{
@@ -307,8 +307,9 @@ namespace PrireMex
 		{
 			if (ConsoleLinkData.ScreenBufferMode == true)
 			{
-				// Each character becomes one key-down record typed into the child's console input.
-				string data = Encoding.ASCII.GetString(buffer);
+				// Each character of the range becomes one key-down record typed into the child's
+				// console input.
+				string data = Encoding.ASCII.GetString(buffer, offset, count);
 				IntPtr handle = ConsoleAPI.CreateFile("CONIN$"
 					, EFileAccess.GenericRead | EFileAccess.GenericWrite
 					, EFileShare.Read | EFileShare.Write
@@ -384,11 +385,12 @@ namespace PrireMex
 			// stops.
 			if (readCount > 0)
 			{
-				// A fresh array per chunk, so data handed to handlers is never overwritten by the
-				// next read. Later reads use 4096-byte buffers instead of 2048.
-				mData = new byte[readCount];
-				Array.Copy((byte[])asyn.AsyncState, mData, readCount);
-				MyDataReceived(this, new DataReceivedEventArgs(mData));
+				// A fresh array per chunk, of this callback's own, so data handed to handlers is
+				// never overwritten by the next read or by stderr's callback. Later reads use
+				// 4096-byte buffers instead of 2048.
+				byte[] data = new byte[readCount];
+				Array.Copy((byte[])asyn.AsyncState, data, readCount);
+				MyDataReceived(this, new DataReceivedEventArgs(data));
 				byte[] buffer = new byte[4096];
 				StreamReader.BeginRead(buffer, 0, 4096, mCallBack, buffer);
 			}
@@ -406,9 +408,9 @@ namespace PrireMex
 			int readCount = StreamErr.EndRead(asyn);
 			if (readCount > 0)
 			{
-				mData = new byte[readCount];
-				Array.Copy((byte[])asyn.AsyncState, mData, readCount);
-				MyDataReceived(this, new DataReceivedEventArgs(mData));
+				byte[] data = new byte[readCount];
+				Array.Copy((byte[])asyn.AsyncState, data, readCount);
+				MyDataReceived(this, new DataReceivedEventArgs(data));
 				byte[] buffer = new byte[4096];
 				StreamErr.BeginRead(buffer, 0, 4096, mCallBack2, buffer);
 			}

@@ -160,8 +160,8 @@ namespace PrireMex
       mAutoSendInterval = options.AutoSendInterval;
     }
     /// <summary>
-    /// Threads are aborted only when asked. The data thread goes first because the proc thread's
-    /// last step is joining it.
+    /// Threads are aborted only when asked, and auto send is then stopped. The data thread goes
+    /// first because the proc thread's last step is joining it.
     /// </summary>
     public void Close(bool shutdownAutosend)
     {
@@ -175,6 +175,7 @@ namespace PrireMex
       {
         mAutoSendProcThread.Abort();
         mAutoSendProcThread.Join();
+        mAutoSendStatus = emPlayStatus.stop;
       }
 
       if (mCommLayer != null) mCommLayer.Close();
@@ -235,10 +236,9 @@ namespace PrireMex
     #endregion
     #region Sends
     /// <summary>
-    /// WaitPeriod busy-polls the clock using time of day, so a wait that crosses midnight loses the
-    /// wrap. For example, starting at 23:59:59.900 with a 500 ms period, the difference goes
-    /// negative and the wait lasts about a full day. WaitTime returns once the current time of day
-    /// passes the target time of day, and the date part is ignored.
+    /// WaitPeriod busy-polls the clock, date included, so a wait may cross midnight. WaitTime
+    /// returns once the current time of day passes the target time of day, and the date part is
+    /// ignored.
     /// </summary>
     public void SendTimeSync(PrireMex.Data.CommonData data)
     {
@@ -247,14 +247,14 @@ namespace PrireMex
         if (data.Format == emViewFormat.WaitPeriod)
         {
           bool waiting = true;
-          TimeSpan timeSpan = DateTime.Now.TimeOfDay;
+          DateTime timeSpan = DateTime.Now;
           double timeout = data.WaitInfo.WaitPeriodInMilliSeconds;
-          TimeSpan current;
+          DateTime current;
           while (waiting)
           {
 
-            current = DateTime.Now.TimeOfDay;
-            if ((current.TotalMilliseconds - timeSpan.TotalMilliseconds) > timeout) waiting = false;
+            current = DateTime.Now;
+            if ((current - timeSpan).TotalMilliseconds > timeout) waiting = false;
             System.Threading.Thread.Sleep(0);
           }
         }
@@ -437,8 +437,8 @@ namespace PrireMex
     #endregion
     #region Contents sending
     /// <summary>
-    /// Throws while a worker-thread send is in progress. The synchronous paths do not set the
-    /// sending flag.
+    /// Throws while a worker-thread send is in progress. The flag is set here, before the worker
+    /// starts; the synchronous paths do not set it.
     /// </summary>
     public void SendData(PrireMex.Data.CommonData data)
     {
@@ -470,17 +470,17 @@ namespace PrireMex
           }
         }
         //For big amount of data, we would like to use another thread to operate sending...
+        SetSendingStatus(true);
         Thread thread = new Thread(new ParameterizedThreadStart(SendDataThread));
         thread.Start(data);
       }
     }
     /// <summary>
-    /// The sending flag brackets the whole item, and AutoSendDataThread waits on it before starting
-    /// the next send.
+    /// The sending flag, set by SendData, brackets the whole item, and AutoSendDataThread waits on
+    /// it before starting the next send.
     /// </summary>
     private void SendDataThread(object obj)
     {
-      SetSendingStatus(true);
       PrireMex.Data.CommonData data = (PrireMex.Data.CommonData)obj;
       switch (data.Format)
       {
@@ -689,9 +689,8 @@ namespace PrireMex
           }
         }
 
-        // Scans backwards for the last item that is due and removes it together with everything
-        // before it. This assumes items are queued in time order; an earlier-scheduled item
-        // sitting after a later one would be dropped without being sent.
+        // Scans backwards and removes each item that was due, so items not yet due stay queued
+        // whatever their order.
         for (int i = 0; i < length; i++)
         {
           int index = length - 1 - i;
@@ -699,8 +698,7 @@ namespace PrireMex
 
           if (((PrireMex.Data.ST_SendData)sendList[index]).time < time)
           {
-            sendList.RemoveRange(0, index + 1);
-            break;
+            sendList.RemoveAt(index);
           }
         }
       }

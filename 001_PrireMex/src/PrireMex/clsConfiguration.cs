@@ -582,10 +582,11 @@ namespace PrireMex.Data
             {
                 return false;
             }
+            bool ret = false;
             try
             {
                 XmlReader reader = XmlReader.Create(filename);
-                Load(reader);
+                ret = Load(reader);
                 reader.Close();
             }
             catch (Exception e)
@@ -593,7 +594,7 @@ namespace PrireMex.Data
                 string errorMsg = String.Format("\n -------Load from XML File {0} Exception-------\n{1}", filename, e.ToString());
                 return false;
             }
-            return true;
+            return ret;
         }
 
     }

@@ -336,6 +336,7 @@ namespace PrireMexPal
             // Pre-fills the dialog with the last link settings, when there are any.
             if (mConfig.QuickLink != null)
             {
+                frm.Dispose();
                 frm = new frmSelectLinkType(mConfig.QuickLink);
             }
             frm.Text = "Open Connection";
@@ -349,6 +350,7 @@ namespace PrireMexPal
                 mConfig.QuickLink = frm.Data;
                 mCore.Open(frm.Data);
             }
+            frm.Dispose();
             SafeRefreshStatusBar();
         }
 

@@ -56,8 +56,8 @@ namespace PrireMex.Data
 				if(Header!=string.Empty)
 				{
 					sb.Append(Header);
+					sb.Append("\r\n");
 				}
-				sb.Append("\r\n");
 
 				//add the length
 				if(Content!=string.Empty)

@@ -109,6 +109,8 @@ namespace PrireMex.Data
         {
             SingleRule p = new SingleRule();
             p.Name = this.Name;
+            p.IsValid = this.IsValid;
+            if (this.theSpecData != null) p.theSpecData = (CommonData)this.theSpecData.Copy();
             p.IsAlways = this.IsAlways;
             p.theSendData = (CommonData)this.theSendData.Copy();
             p.IsDelay = this.IsDelay;
@@ -378,7 +380,8 @@ namespace PrireMex.Data
             set { mIsDelay[2] = value; }
         }
 
-        private int mCurrent = 0;
+        // -1 until an item is chosen, so the first step of a group without StartEvent sends item 0.
+        private int mCurrent = -1;
         private bool mIsBegin = false;
 
  
@@ -696,6 +699,8 @@ namespace PrireMex.Data
                 writer.Write(type.ToString() + ",");
                 writer.Write(CommonData.GetViewString(data, emViewFormat.Hex));
                 writer.WriteLine();
+                // Closed so a script that reads its input to the end gets it.
+                writer.Close();
 
                 StreamReader reader = p.StandardOutput;
                 // ReadToEnd blocks the calling thread until the process closes its standard
@@ -970,6 +975,7 @@ namespace PrireMex.Data
                 writer.Write(type.ToString() + ",");
                 writer.Write(CommonData.GetViewString(data, emViewFormat.Hex));
                 writer.WriteLine();
+                writer.Close();
 
                 StreamReader reader = p.StandardOutput;
                 string output = reader.ReadToEnd();
