@@ -240,14 +240,16 @@ namespace PrireMex.Data
 
             // Cleared first, so a file that won't deserialize still leaves the list empty.
             this.Clear();
+            XmlReader reader = null;
             try
             {
-                XmlReader reader = XmlReader.Create(fileName);
+                reader = XmlReader.Create(fileName);
                 LoadFromXmlStream(reader);
                 reader.Close();
             }
             catch (Exception e)
             {
+                if (reader != null) reader.Close();
                 string log = String.Format("\n -------Load from XML File {0} Exception-------\n{1}", fileName, e.ToString());
                 return false;
             }
@@ -318,15 +320,17 @@ namespace PrireMex.Data
             // Each attribute goes on its own line, indented with tabs, with no XML declaration.
             settings.NewLineOnAttributes = true;
 
+            XmlWriter writer = null;
             try
             {
-                XmlWriter writer = XmlWriter.Create(fileName, settings);
+                writer = XmlWriter.Create(fileName, settings);
                 SaveToXmlStream(writer);
                 writer.Flush();
                 writer.Close();
             }
             catch (Exception e)
             {
+                if (writer != null) writer.Close();
                 string log = String.Format("\n -------Save to XML File {0} Exception-------\n{1}", fileName, e.ToString());
                 return false;
             }

@@ -84,9 +84,7 @@ namespace PrireMex
 				startupInfo.cb = (uint)System.Runtime.InteropServices.Marshal.SizeOf(startupInfo);
 
 				ConsoleLinkData cld = (ConsoleLinkData)mLinkData;
-				// Format with no arguments returns the path as is, but a path containing braces
-				// throws FormatException.
-				string cmdString = string.Format(cld.ExePath);
+				string cmdString = cld.ExePath;
 				string startPath = cld.StartPath;
 				// Fallback order: an empty StartPath uses the exe's folder; a folder that does not
 				// exist uses the current directory.
@@ -121,8 +119,9 @@ namespace PrireMex
 				}
 				else
 				{
-					// Only a missing file throws. If CreateProcess fails, nothing is thrown and
-					// the status stays unchanged.
+					// Only a missing file throws, after releasing the console output handle. If
+					// CreateProcess fails, nothing is thrown and the status stays unchanged.
+					ConsoleAPI.CloseHandle(mStdOutHandle);
 					throw new Exception("File not exists.");
 				}
 			}
@@ -141,7 +140,7 @@ namespace PrireMex
 				try
 				{
 					mProcess = new Process();
-					string cmdString = string.Format(cld.ExePath);
+					string cmdString = cld.ExePath;
 					ProcessStartInfo start = new ProcessStartInfo(cmdString);
 					start.Arguments = cld.Args;
 					start.WorkingDirectory = cld.StartPath;

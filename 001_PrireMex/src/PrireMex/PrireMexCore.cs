@@ -324,9 +324,10 @@ namespace PrireMex
     /// </summary>
     public void SendFileSync(PrireMex.Data.CommonData data)
     {
+      FileStream fileStream = null;
       try
       {
-        FileStream fileStream = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
+        fileStream = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
         int length = (int)fileStream.Length;
 
         DateTime begintime = DateTime.Now;
@@ -369,6 +370,7 @@ namespace PrireMex
       }
       finally
       {
+        if (fileStream != null) fileStream.Close();
       }
     }
     /// <summary>
@@ -523,14 +525,14 @@ namespace PrireMex
       }
       else if (AutoSendStatus == emPlayStatus.pause)
       {
-        mActionQueue.Enqueue(emActionEventType.ActionResume);
+        lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionResume);
         AutoSendStatus = emPlayStatus.running;
       }
       else
       {
-        mActionQueue.Clear();
+        lock (mActionQueue) mActionQueue.Clear();
         AutoSendStatus = emPlayStatus.running;
-        mActionQueue.Enqueue(emActionEventType.ActionBegin);
+        lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionBegin);
 
         mAutoSendMessage.Start();
 
@@ -711,7 +713,7 @@ namespace PrireMex
     public void StopAutoSend()
     {
       AutoSendStatus = emPlayStatus.stop;
-      mActionQueue.Enqueue(emActionEventType.ActionStop);
+      lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionStop);
       if (mAutoSendDataThread != null)
       {
         mAutoSendDataThread.Abort();
@@ -729,7 +731,7 @@ namespace PrireMex
       if (AutoSendStatus == emPlayStatus.running)
       {
         AutoSendStatus = emPlayStatus.pause;
-        mActionQueue.Enqueue(emActionEventType.ActionPause);
+        lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionPause);
       }
     }
     #endregion

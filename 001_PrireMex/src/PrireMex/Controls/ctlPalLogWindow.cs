@@ -205,11 +205,11 @@ namespace PrireMex.Controls
             else
             {
                 // RichTextBox.Text stores line ends as "\n", so the incoming text is normalised
-                // first to compare it with what is shown. When the new text contains the shown
+                // first to compare it with what is shown. When the new text starts with the shown
                 // text, only the remainder after that length is appended. Otherwise the box is
                 // replaced. An empty box matches anything, so all of the text is appended.
                 string tmp = txt.Replace("\r\n", "\n");
-                if (tmp.Contains(this.txtDisplay.Text))
+                if (tmp.StartsWith(this.txtDisplay.Text))
                 {
                     string add = tmp.Remove(0, this.txtDisplay.Text.Length);
                     this.txtDisplay.AppendText(add);

@@ -545,7 +545,7 @@ namespace PrireMex.Controls
             HelpFunction.ValidateResult value = HelpFunction.CheckInput(this.txtQuickSend.Text, this.mData.Format);
             if (value.IsValid)
             {
-                this.lbInfo.Text = string.Format("L:0x{0}", this.GetInstanceData().Length);
+                this.lbInfo.Text = string.Format("L:0x{0:X}", this.GetInstanceData().Length);
                 this.lbInfo.ForeColor = Color.Black;
             }
             else

@@ -677,9 +677,10 @@ namespace PrireMex.Data
         protected virtual byte[] RunScript(EventType type, byte[] data)
         {
             byte[] result = null;
+            Process p = null;
             try
             {
-                Process p = new Process();
+                p = new Process();
                 string interpreter = GetInterpreterPath();
                 ProcessStartInfo pInfo = new ProcessStartInfo(interpreter);
                 // The script path is quoted so paths with spaces reach the interpreter as one
@@ -720,6 +721,7 @@ namespace PrireMex.Data
             }
             catch
             {
+                if (p != null) p.Close();
             }
             return result;
         }
@@ -957,9 +959,10 @@ namespace PrireMex.Data
         protected override byte[] RunScript(EventType type, byte[] data)
         {
             byte[] result = null;
+            Process p = null;
             try
             {
-                Process p = new Process();
+                p = new Process();
                 // Quoted so an executable path containing spaces is taken as a single file name.
                 string interpreter = string.Format("\"{0}\"", ScriptPath);
                 ProcessStartInfo pInfo = new ProcessStartInfo(interpreter);
@@ -991,6 +994,7 @@ namespace PrireMex.Data
             }
             catch
             {
+                if (p != null) p.Close();
             }
             return result;
         }
