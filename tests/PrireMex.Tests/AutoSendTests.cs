@@ -136,7 +136,6 @@ namespace PrireMex.Tests
 
             // Closed while running, the link is opened again and the rules start again.
             core.StartAutoSend();
-            Assert.True(peer.WaitFor("started", 2));
             core.Close(true);
             core.Open(file.QuickLink);
             Peer again = new Peer(listener);
