@@ -269,7 +269,11 @@ namespace PrireMex.Data
         {
             bool ret = false;
             string ext = Path.GetExtension(fileName).ToLower();
-                // Always saves as XML whatever the extension.
+            // A .txt file gets one text line per item, so LoadFromFile reads it back; any other
+            // extension is saved as XML.
+            if (ext == ".txt")
+                ret = SaveSendDataToTxtFile(fileName);
+            else
                 ret = SaveToXmlFile(fileName);
             return ret;
 
@@ -278,8 +282,8 @@ namespace PrireMex.Data
 
         public bool SaveSendDataToTxtFile(string fileName)
         {
-            // Writes only over a .txt file that already exists; a new path returns false.
-            if (!File.Exists(fileName) || Path.GetExtension(fileName).ToLower() != ".txt")
+            // Writes only to a .txt path; an existing file is overwritten.
+            if (Path.GetExtension(fileName).ToLower() != ".txt")
                 return false;
 
             //BinaryWriter.Write(string value) writes the UTF-8 encoded string...so do not use
@@ -340,11 +344,6 @@ namespace PrireMex.Data
 
         public void SaveToXmlStream(XmlWriter writer)
         {
-            // An empty list writes nothing, so the saved file holds no root element and won't load
-            // back.
-            if (this.IsEmpty())
-                return;
-
             XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
 
 

@@ -318,10 +318,11 @@ namespace PrireMex
 		private static SerialDeviceInfo[] EnumSerialPortsInfo(Guid deviceGuid)
 		{
 			ArrayList serialPortsInfoList = new ArrayList();
+			IntPtr hdwSerial = IntPtr.Zero;
 			try
 			{
 				//Find all present devices that expose the interface guid
-				IntPtr hdwSerial = SetupDiGetClassDevs(ref deviceGuid,
+				hdwSerial = SetupDiGetClassDevs(ref deviceGuid,
 					0,
 					IntPtr.Zero,
 					DIGCF_PRESENT | DIGCF_DEVICEINTERFACE);
@@ -370,13 +371,16 @@ namespace PrireMex
 						memberIndex++;
 					}
 				}
-				// Also runs when the handle is invalid, and is skipped if an exception is thrown
-				// earlier in the try block.
-				SetupDiDestroyDeviceInfoList(hdwSerial);
-
 			}
 			catch (Exception)
 			{
+			}
+			finally
+			{
+				// Also runs when the handle is invalid or the loop throws; skipped only when
+				// SetupDiGetClassDevs itself threw.
+				if (hdwSerial != IntPtr.Zero)
+					SetupDiDestroyDeviceInfoList(hdwSerial);
 			}
 
 			return (SerialDeviceInfo[])serialPortsInfoList.ToArray(typeof(SerialDeviceInfo));
