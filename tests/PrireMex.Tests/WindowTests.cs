@@ -47,7 +47,7 @@ namespace PrireMex.Tests
             CopFile cop = new CopFile();
             cop.QuickLink = new UdpData() { InPort = 4567 };
             string path = SaveCop(cop);
-            string exe = TestHelpers.BuiltProgram("001_PrireMex/src/PrireMexPal", "PrireMexPal.exe");
+            string exe = TestHelpers.BuiltProgram("src/PrireMexPal", "PrireMexPal.exe");
 
             using (Process pal = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" \"" + path + "\"") { UseShellExecute = false }))
             {
