@@ -13,12 +13,12 @@ namespace PrireMex.Controls
     }
 
     /// <summary>
-    /// Base of the main window's panels: each works on the shared config (aq), and a panel that
-    /// sends raises SendClicked with the item.
+    /// Base of the main window's panels: each works on the shared config (mConfig), and a panel
+    /// that sends raises SendClicked with the item.
     /// </summary>
     public class ctlBase : UserControl
     {
-        protected CopFile aq;
+        protected CopFile mConfig;
         private CommonData mData;
         private bool mIsSendEnable;
 
@@ -26,8 +26,8 @@ namespace PrireMex.Controls
 
         public CopFile Config
         {
-            get { return aq; }
-            set { aq = value; }
+            get { return mConfig; }
+            set { mConfig = value; }
         }
 
         public virtual CommonData Data

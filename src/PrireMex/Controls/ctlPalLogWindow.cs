@@ -58,7 +58,6 @@ namespace PrireMex.Controls
             int wParam, POINT lParam);
         #endregion
         protected emViewFormat mFormat;
-        private CopFile mConfig;
 
         private delegate void _SafeSetRecTextCall(DataReceivedEventArgs e);
         private delegate void _SafeSetStatusText(string info);
@@ -94,21 +93,6 @@ namespace PrireMex.Controls
         }
         System.Windows.Forms.GroupBox groupBoxDatalog;
         System.Windows.Forms.RichTextBox txtDisplay;
-        #region Private Intialize Method
-        public CopFile Config
-        {
-            get
-            {
-                return mConfig;
-            }
-            set
-            {
-                mConfig = value;
-            }
-        }
-
-
-        #endregion
         #region Operation Method
         public void Clear()
         {

@@ -55,15 +55,15 @@ namespace PrireMex.Controls
         public override void Init(BaseData data)
         {
             base.Init(null);
-            if (base.aq != null)
+            if (this.mConfig != null)
             {
-                this.Data = base.aq.InstanceData;
+                this.Data = this.mConfig.InstanceData;
             }
-            this.chkAddReturn.Checked = base.aq.Options.IsAddCR;
-            this.chkClear.Checked = base.aq.Options.IsClearContent;
-            this.chkAddToList.Checked = base.aq.Options.IsAddToList;
-            this.chkCheckSum.Checked = base.aq.Options.IsCheckSum;
-            this.numRate.Value = base.aq.Options.QuickSendRepeatRate;
+            this.chkAddReturn.Checked = this.mConfig.Options.IsAddCR;
+            this.chkClear.Checked = this.mConfig.Options.IsClearContent;
+            this.chkAddToList.Checked = this.mConfig.Options.IsAddToList;
+            this.chkCheckSum.Checked = this.mConfig.Options.IsCheckSum;
+            this.numRate.Value = this.mConfig.Options.QuickSendRepeatRate;
         }
 
         private void btnSend_Click(object sender, EventArgs e)
@@ -145,7 +145,7 @@ namespace PrireMex.Controls
             {
                 // The checksum covers only the payload and is appended after it. Its method comes
                 // from the shared options.
-                byte[] chkSum = ByteLib.CheckSum((byte[]) listData.ToArray(typeof(byte)), base.aq.Options.CheckSumMethod);
+                byte[] chkSum = ByteLib.CheckSum((byte[]) listData.ToArray(typeof(byte)), this.mConfig.Options.CheckSumMethod);
                 listData.AddRange(chkSum);
             }
             return (byte[]) listData.ToArray(typeof(byte));
@@ -160,7 +160,7 @@ namespace PrireMex.Controls
                 this.mData.Filename = this.ctlFilename1.Filename;
                 this.mData.DTREnable = this.ctlDtrRts1.DtrEnable;
                 this.mData.RTSEnable = this.ctlDtrRts1.RtsEnable;
-                DataEditor editor = new DataEditor(this.mData, base.aq);
+                DataEditor editor = new DataEditor(this.mData, this.mConfig);
                 if (editor.ShowDialog() == DialogResult.OK)
                 {
                     this.Data = editor.Data;
@@ -189,7 +189,7 @@ namespace PrireMex.Controls
                     {
                         str = str + "\r";
                     }
-                    buffer = CommonData.GetBytesFromTextString(str, base.aq.Options.GetCRString());
+                    buffer = CommonData.GetBytesFromTextString(str, this.mConfig.Options.GetCRString());
                     break;
 
                 case emViewFormat.Dec:
@@ -228,13 +228,13 @@ namespace PrireMex.Controls
             }
             else
             {
-                if (base.aq != null)
+                if (this.mConfig != null)
                 {
                     if (this.IsTxtEditMode(this.mData.Format))
                     {
                         // The text is parsed with the old format before the format changes. The
                         // line after then renders the same bytes in the new format.
-                        this.mData.Content = CommonData.GetBytes(this.txtQuickSend.Text, this.mData.Format, base.aq.Options.GetCRString());
+                        this.mData.Content = CommonData.GetBytes(this.txtQuickSend.Text, this.mData.Format, this.mConfig.Options.GetCRString());
                     }
                     this.mData.Format = (emViewFormat) this.cmbShowFormat.SelectedIndex;
                     this.txtQuickSend.Text = this.mData.GetViewString();
@@ -391,22 +391,22 @@ namespace PrireMex.Controls
 
         private void chkClear_CheckedChanged(object sender, EventArgs e)
         {
-            base.aq.Options.IsClearContent = this.chkClear.Checked;
+            this.mConfig.Options.IsClearContent = this.chkClear.Checked;
         }
 
         private void chkAddReturn_CheckedChanged(object sender, EventArgs e)
         {
-            base.aq.Options.IsAddCR = this.chkAddReturn.Checked;
+            this.mConfig.Options.IsAddCR = this.chkAddReturn.Checked;
         }
 
         private void chkCheckSum_CheckedChanged(object sender, EventArgs e)
         {
-            base.aq.Options.IsCheckSum = this.chkCheckSum.Checked;
+            this.mConfig.Options.IsCheckSum = this.chkCheckSum.Checked;
         }
 
         private void chkAddToList_CheckedChanged(object sender, EventArgs e)
         {
-            base.aq.Options.IsAddToList = this.chkAddToList.Checked;
+            this.mConfig.Options.IsAddToList = this.chkAddToList.Checked;
         }
 
         private void btnSendRepeatly_MouseDown(object sender, MouseEventArgs e)
@@ -471,7 +471,7 @@ namespace PrireMex.Controls
 
         private void numRate_ValueChanged(object sender, EventArgs e)
         {
-            base.aq.Options.QuickSendRepeatRate = (int) this.numRate.Value;
+            this.mConfig.Options.QuickSendRepeatRate = (int) this.numRate.Value;
         }
 
         private void btnCalc_Click(object sender, EventArgs e)
@@ -482,7 +482,7 @@ namespace PrireMex.Controls
                 this.mData.Format = (emViewFormat) this.cmbShowFormat.SelectedIndex;
                 // Reading Data runs UpdateData, so the calculator receives the current control
                 // values.
-                new frmCalculator(base.aq) { Data = this.Data }.ShowDialog();
+                new frmCalculator(this.mConfig) { Data = this.Data }.ShowDialog();
             }
         }
 

@@ -44,20 +44,20 @@ namespace PrireMex.Controls
             for (int i = 0; i < headers.Length; i++)
                 lstData.Columns.Add(headers[i], mColumnSize[i]);
             lstData.Items.Clear();
-            for (int i = 0; i < aq.SendDataList.GetItemCount(); i++)
-                lstData.Items.Add(new ListViewItem(aq.SendDataList.GetItem(i).GetItemStrings()));
+            for (int i = 0; i < mConfig.SendDataList.GetItemCount(); i++)
+                lstData.Items.Add(new ListViewItem(mConfig.SendDataList.GetItem(i).GetItemStrings()));
         }
 
         private void btnSend_Click(object sender, EventArgs e)
         {
             for (int i = 0; i < lstData.Items.Count; i++)
                 if (lstData.Items[i].Selected)
-                    Send(this, new SendDataEventArgs((CommonData)aq.SendDataList.GetItem(i)));
+                    Send(this, new SendDataEventArgs((CommonData)mConfig.SendDataList.GetItem(i)));
         }
 
         private void btnAdd_Click(object sender, EventArgs e)
         {
-            aq.SendDataList.AppendItem(QuickSendCtl.Data.Copy());
+            mConfig.SendDataList.AppendItem(QuickSendCtl.Data.Copy());
             Init(null);
         }
 
