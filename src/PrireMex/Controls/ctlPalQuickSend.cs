@@ -42,7 +42,7 @@ namespace PrireMex.Controls
         /// <summary>
         /// This holds the last ten sent entries, with slot 0 the newest. Unused slots are null.
         /// </summary>
-        private CommonData[] mInstanceDataList = new CommonData[10];
+        private CommonData[] mInstanceDataList = new CommonData[TraceCount];
         private int mInstancePt = 0;
         private CommonData mData = new CommonData();
         private IContainer components = null;
@@ -73,7 +73,6 @@ namespace PrireMex.Controls
 
         private bool UpdateData()
         {
-            bool flag = false;
             // Validation uses the format last stored in mData, while the format stored next comes
             // from the combo box.
             if (HelpFunction.CheckInput(this.txtQuickSend.Text, this.mData.Format).IsValid)
@@ -83,13 +82,9 @@ namespace PrireMex.Controls
                 this.mData.Filename = this.ctlFilename1.Filename;
                 this.mData.DTREnable = this.ctlDtrRts1.DtrEnable;
                 this.mData.RTSEnable = this.ctlDtrRts1.RtsEnable;
-                flag = true;
+                return true;
             }
-            else
-            {
-                flag = false;
-            }
-            return flag;
+            return false;
         }
 
         private void SendData()
@@ -97,7 +92,7 @@ namespace PrireMex.Controls
             HelpFunction.ValidateResult result = HelpFunction.CheckInput(this.txtQuickSend.Text, this.mData.Format);
             if (!result.IsValid)
             {
-                MessageBox.Show("Wrong input data, please correct the selected text.");
+                MessageBox.Show(ConstDef.WrongInputMessage);
                 this.txtQuickSend.SelectionStart = result.StartPosition;
                 this.txtQuickSend.SelectionLength = result.Length;
                 this.txtQuickSend.Select(result.StartPosition, result.Length);
@@ -217,8 +212,8 @@ namespace PrireMex.Controls
         private void cmbShowFormat_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Leaving Dec or Hex is blocked while the text is invalid, except when switching to
-            // FILE (3) or COM Status (4), which do not use the text box.
-            if ((this.cmbShowFormat.SelectedIndex != 3) && (this.cmbShowFormat.SelectedIndex != 4) && ((this.mData.Format == emViewFormat.Dec) || (this.mData.Format == emViewFormat.Hex)) && !this.CheckInstanceInputValid())
+            // FILE or COM Status, which do not use the text box.
+            if ((this.cmbShowFormat.SelectedIndex != (int) emViewFormat.File) && (this.cmbShowFormat.SelectedIndex != (int) emViewFormat.ComStatus) && ((this.mData.Format == emViewFormat.Dec) || (this.mData.Format == emViewFormat.Hex)) && !this.CheckInstanceInputValid())
             {
                 // The handler is detached while the selection is put back, so the reset does not
                 // run this check again.
@@ -249,7 +244,7 @@ namespace PrireMex.Controls
             HelpFunction.ValidateResult result = HelpFunction.CheckInput(this.txtQuickSend.Text, this.mData.Format);
             if (!result.IsValid)
             {
-                MessageBox.Show("Wrong input data, please correct the selected text.");
+                MessageBox.Show(ConstDef.WrongInputMessage);
                 this.txtQuickSend.Select(result.StartPosition, result.Length);
                 this.txtQuickSend.Focus();
             }
@@ -260,8 +255,7 @@ namespace PrireMex.Controls
         {
             CommonData data = this.mInstanceDataList[this.mInstancePt];
             this.cmbShowFormat.Text = (data == null) ? this.cmbShowFormat.Text : data.Format.ToString();
-            string text = (data == null) ? this.txtQuickSend.Text : data.GetViewString();
-            this.txtQuickSend.Text = text;
+            this.txtQuickSend.Text = (data == null) ? this.txtQuickSend.Text : data.GetViewString();
             this.txtQuickSend.SelectionStart = 0;
             this.txtQuickSend.SelectAll();
             this.Refresh();
@@ -269,13 +263,12 @@ namespace PrireMex.Controls
 
         private void txtQuickSend_KeyDown(object sender, KeyEventArgs e)
         {
-            // 0x26 is the Up key and 40 is Down. Ctrl+Up walks to older entries and Ctrl+Down to
-            // newer ones.
-            if (e.Control && (e.KeyValue == 0x26))
+            // Ctrl+Up walks to older entries and Ctrl+Down to newer ones.
+            if (e.Control && (e.KeyCode == Keys.Up))
             {
                 this.GoToPrev();
             }
-            if (e.Control && (e.KeyValue == 40))
+            if (e.Control && (e.KeyCode == Keys.Down))
             {
                 this.GotoNext();
             }
@@ -300,7 +293,7 @@ namespace PrireMex.Controls
         {
             // Any send puts the history cursor back on the newest entry.
             this.mInstancePt = 0;
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < TraceCount; i++)
             {
                 // Duplicates are matched by their displayed string, not by bytes. A match moves to
                 // slot 0 and slots 0..i-1 each move one place older, so the list never holds the
@@ -316,19 +309,19 @@ namespace PrireMex.Controls
                     return;
                 }
             }
-            for (int j = 0; j < 10; j++)
+            for (int j = 0; j < TraceCount; j++)
             {
                 // Shifts every entry one slot older, walking from slot 9 down so no slot is
                 // overwritten before it is copied. With j = 0 slot 9 takes slot 8 and the old slot
                 // 9 is dropped; with j = 8 slot 1 takes slot 0.
-                int iPrevPosition = ((10 - j) - 1) - 1;
+                int iPrevPosition = TraceCount - j - 2;
                 // At j = 9 the index would be -1, so it is clamped. Slot 0 then copies itself and
                 // is overwritten just below.
                 if (iPrevPosition <= 0)
                 {
                     iPrevPosition = 0;
                 }
-                this.mInstanceDataList[(10 - j) - 1] = (this.mInstanceDataList[iPrevPosition] == null) ? null : ((CommonData) this.mInstanceDataList[iPrevPosition].Copy());
+                this.mInstanceDataList[TraceCount - j - 1] = (this.mInstanceDataList[iPrevPosition] == null) ? null : ((CommonData) this.mInstanceDataList[iPrevPosition].Copy());
             }
             this.mInstanceDataList[0] = (CommonData) data.Copy();
             this.Refresh();
@@ -338,7 +331,7 @@ namespace PrireMex.Controls
         {
             this.mInstancePt++;
             // The cursor stays within 0..9. Higher indexes are older entries.
-            this.mInstancePt = (this.mInstancePt > (10 - 1)) ? (10 - 1) : this.mInstancePt;
+            this.mInstancePt = (this.mInstancePt > (TraceCount - 1)) ? (TraceCount - 1) : this.mInstancePt;
             this.ProcessList();
         }
 
@@ -386,7 +379,7 @@ namespace PrireMex.Controls
 
         private bool IsTxtEditMode(emViewFormat format)
         {
-            return ((((format == emViewFormat.Dec) || (format == emViewFormat.Hex)) || (format == emViewFormat.Text)) ? true : false);
+            return (format == emViewFormat.Dec) || (format == emViewFormat.Hex) || (format == emViewFormat.Text);
         }
 
         private void chkClear_CheckedChanged(object sender, EventArgs e)
@@ -416,7 +409,7 @@ namespace PrireMex.Controls
                 HelpFunction.ValidateResult result = HelpFunction.CheckInput(this.txtQuickSend.Text, this.mData.Format);
                 if (!result.IsValid)
                 {
-                    MessageBox.Show("Wrong input data, please correct the selected text.");
+                    MessageBox.Show(ConstDef.WrongInputMessage);
                     this.txtQuickSend.SelectionStart = result.StartPosition;
                     this.txtQuickSend.SelectionLength = result.Length;
                     this.txtQuickSend.Select(result.StartPosition, result.Length);
