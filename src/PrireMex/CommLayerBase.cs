@@ -54,12 +54,6 @@ namespace PrireMex
 		protected DataTransfered mDataSentInfo;
 		// 记录有关链接接受的数据的信息
 		protected DataTransfered mDataRecInfo;
-		// 数据接收事件
-		private DataReceivedEventHandler mDataReceived;
-		// 链接状态变化事件
-		private LinkStatusChangedHandler mLinkStatusChanged;
-		// 串口Line Status变化事件
-		private LineStatusChangeHandler mLineStatusChanged;
 
 		#region define properties
 
@@ -191,18 +185,18 @@ namespace PrireMex
 			// The status is stored before the event is raised, so handlers that read LinkStatus
 			// already see the new value.
 			mLinkStatus = newStatus;
-			if (mLinkStatusChanged != null)
+			if (LinkStatusChanged != null)
 			{
-				mLinkStatusChanged(this, new LinkStatusChangeEventArgs(newStatus));
+				LinkStatusChanged(this, new LinkStatusChangeEventArgs(newStatus));
 			}
 		}
 
 		// 响应线路状态变化事件
 		public void OnLineStatusChanged(object sender, LineStatusChangeEventArgs e)
 		{
-			if (mLineStatusChanged != null)
+			if (LineStatusChanged != null)
 			{
-				mLineStatusChanged(sender, e);
+				LineStatusChanged(sender, e);
 			}
 		}
 
@@ -217,7 +211,7 @@ namespace PrireMex
 			// thread, so the reader does not wait for them, and two chunks may be handled in
 			// either order. With no handler the data is only counted.
 			mDataRecInfo.AddData(e.Data.Length);
-			DataReceivedEventHandler handlers = mDataReceived;
+			DataReceivedEventHandler handlers = DataReceived;
 			if (handlers != null)
 				foreach (DataReceivedEventHandler handler in handlers.GetInvocationList())
 					handler.BeginInvoke(sender, e, null, null);
@@ -265,97 +259,12 @@ namespace PrireMex
 			
 		}
 
-		/// <summary>
-		/// 定义event
-		/// </summary>
-		public event DataReceivedEventHandler DataReceived
-		{
-			// Lock-free subscribe. Delegates are immutable, so a combined copy is swapped in only
-			// if the field still holds the value read, and the loop retries on a concurrent
-			// change.
-			add
-			{
-				DataReceivedEventHandler handler = this.mDataReceived;
-				DataReceivedEventHandler comparand;
-				do
-				{
-					comparand = handler;
-					DataReceivedEventHandler value2 = (DataReceivedEventHandler)Delegate.Combine(comparand, value);
-					handler = System.Threading.Interlocked.CompareExchange<DataReceivedEventHandler>(ref this.mDataReceived, value2, comparand);
-				}
-				while (handler != comparand);
-			}
-			// Same retry loop as add, using Delegate.Remove; removing a handler that is not
-			// subscribed leaves the list unchanged.
-			remove
-			{
-				DataReceivedEventHandler handler = this.mDataReceived;
-				DataReceivedEventHandler comparand;
-				do
-				{
-					comparand = handler;
-					DataReceivedEventHandler value2 = (DataReceivedEventHandler)Delegate.Remove(comparand, value);
-					handler = System.Threading.Interlocked.CompareExchange<DataReceivedEventHandler>(ref this.mDataReceived, value2, comparand);
-				}
-				while (handler != comparand);
-			}
-		}
-
-		public event LinkStatusChangedHandler LinkStatusChanged
-		{
-			add
-			{
-				LinkStatusChangedHandler handler = this.mLinkStatusChanged;
-				LinkStatusChangedHandler comparand;
-				do
-				{
-					comparand = handler;
-					LinkStatusChangedHandler value2 = (LinkStatusChangedHandler)Delegate.Combine(comparand, value);
-					handler = System.Threading.Interlocked.CompareExchange<LinkStatusChangedHandler>(ref this.mLinkStatusChanged, value2, comparand);
-				}
-				while (handler != comparand);
-			}
-			remove
-			{
-				LinkStatusChangedHandler handler = this.mLinkStatusChanged;
-				LinkStatusChangedHandler comparand;
-				do
-				{
-					comparand = handler;
-					LinkStatusChangedHandler value2 = (LinkStatusChangedHandler)Delegate.Remove(comparand, value);
-					handler = System.Threading.Interlocked.CompareExchange<LinkStatusChangedHandler>(ref this.mLinkStatusChanged, value2, comparand);
-				}
-				while (handler != comparand);
-			}
-		}
-
-		public event LineStatusChangeHandler LineStatusChanged
-		{
-			add
-			{
-				LineStatusChangeHandler handler = this.mLineStatusChanged;
-				LineStatusChangeHandler comparand;
-				do
-				{
-					comparand = handler;
-					LineStatusChangeHandler value2 = (LineStatusChangeHandler)Delegate.Combine(comparand, value);
-					handler = System.Threading.Interlocked.CompareExchange<LineStatusChangeHandler>(ref this.mLineStatusChanged, value2, comparand);
-				}
-				while (handler != comparand);
-			}
-			remove
-			{
-				LineStatusChangeHandler handler = this.mLineStatusChanged;
-				LineStatusChangeHandler comparand;
-				do
-				{
-					comparand = handler;
-					LineStatusChangeHandler value2 = (LineStatusChangeHandler)Delegate.Remove(comparand, value);
-					handler = System.Threading.Interlocked.CompareExchange<LineStatusChangeHandler>(ref this.mLineStatusChanged, value2, comparand);
-				}
-				while (handler != comparand);
-			}
-		}
+		// 数据接收事件
+		public event DataReceivedEventHandler DataReceived;
+		// 链接状态变化事件
+		public event LinkStatusChangedHandler LinkStatusChanged;
+		// 串口Line Status变化事件
+		public event LineStatusChangeHandler LineStatusChanged;
 
 		public bool HasPacingBetweenBytes { 
 			get { return mHasPacingBetweenBytes; } 
