@@ -329,18 +329,18 @@ namespace PrireMex
 
 				if (hdwSerial.ToInt64() != INVALID_HANDLE_VALUE)
 				{
-					bool flag = true;
+					bool found = true;
 					int memberIndex = 0;
 					// Index-based enumeration: the loop stops at the first index
 					// SetupDiEnumDeviceInterfaces rejects, normally with ERROR_NO_MORE_ITEMS.
-					while (flag)
+					while (found)
 					{
 						//Create a place to store device interface data
 						SP_DEVICE_INTERFACE_DATA did = new SP_DEVICE_INTERFACE_DATA();
 
 						//Enumerate a device interface, starting at index 0
-						flag = SetupDiEnumDeviceInterfaces(hdwSerial, null, ref deviceGuid, memberIndex, did);
-						if (flag)
+						found = SetupDiEnumDeviceInterfaces(hdwSerial, null, ref deviceGuid, memberIndex, did);
+						if (found)
 						{
 							SP_DEVINFO_DATA deviceData = new SP_DEVINFO_DATA();
 							int requiredSize = 0;

@@ -179,13 +179,13 @@ namespace PrireMex
 						if (mClientSocket.Poll(50000,SelectMode.SelectRead) && !TLSMode)
 						{
 							byte[] buffer = new byte[1024];
-							int num = mClientSocket.Receive(buffer);
-							if (num > 0)
+							int received = mClientSocket.Receive(buffer);
+							if (received > 0)
 							{
 								// Only the received bytes are copied, so handlers see the exact
 								// length and not the 1024-byte buffer.
-								mData = new byte[num];
-								Array.Copy(buffer,this.mData,num);
+								mData = new byte[received];
+								Array.Copy(buffer,this.mData,received);
 								MyDataReceived(this, new DataReceivedEventArgs(mData));
 							}
 							else
@@ -264,8 +264,9 @@ namespace PrireMex
 		}
 
 		/// <summary>
-		/// A zero-byte read means the peer closed. In plain mode it is turned into SocketException
-		/// 10054 so it takes the shared disconnect path. In TLS mode reading just stops.
+		/// A zero-byte read means the peer closed. In plain mode it is turned into a connection
+		/// reset SocketException so it takes the shared disconnect path. In TLS mode reading just
+		/// stops.
 		/// </summary>
 		public void  OnDataReceived(IAsyncResult asyn)
 		{
@@ -299,7 +300,7 @@ namespace PrireMex
 					else
 					{
 						mClientSocket.Close();
-						throw new SocketException(10054);
+						throw new SocketException((int)SocketError.ConnectionReset);
 
 					}
 

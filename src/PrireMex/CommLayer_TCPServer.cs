@@ -127,8 +127,8 @@ namespace PrireMex
 		}
 
 		/// <summary>
-		/// A zero-byte receive means the client closed. It is mapped to 10054 so both cases share
-		/// one cleanup: the slot is nulled and listening starts again.
+		/// A zero-byte receive means the client closed. It is mapped to a connection reset so both
+		/// cases share one cleanup: the slot is nulled and listening starts again.
 		/// </summary>
 		public void  OnDataReceived(IAsyncResult asyn)
 		{
@@ -146,7 +146,7 @@ namespace PrireMex
 				}
 				else
 				{
-					throw new SocketException(10054);
+					throw new SocketException((int)SocketError.ConnectionReset);
 				}
 			}
 
@@ -156,7 +156,7 @@ namespace PrireMex
 			}
 			catch(SocketException se)
 			{
-				if( se.ErrorCode == 10054)
+				if( se.ErrorCode == (int)SocketError.ConnectionReset)
 				{
 					string msg = "Client " + theSockId.m_clientNumber + " Disconnected" + "\n";
 					// Closed, and nulled rather than removed so other clients keep their index.

@@ -36,7 +36,7 @@ namespace PrireMex
     
     private Thread mAutoSendProcThread;
     private Thread mAutoSendDataThread;
-    private TimeInfo mAutoSendMessage;
+    private TimeInfo mTimeInfo;
     private Queue mAutoSendDataQueue = new Queue();
     private Queue mAutoSendRecvQueue = new Queue();
     private Queue mActionQueue = new Queue();
@@ -189,13 +189,13 @@ namespace PrireMex
     {
       if (mAutoSendStatus == emPlayStatus.running)
       {
-        mAutoSendMessage.LastRecBegin = DateTime.Now;
-        mAutoSendMessage.LastRecBeginValid = true;
+        mTimeInfo.LastRecBegin = DateTime.Now;
+        mTimeInfo.LastRecBeginValid = true;
       }
       if (mAutoSendStatus == emPlayStatus.running)
       {
-        mAutoSendMessage.LastRecEnd = DateTime.Now;
-        mAutoSendMessage.LastRecEndValid = true;
+        mTimeInfo.LastRecEnd = DateTime.Now;
+        mTimeInfo.LastRecEndValid = true;
       }
 
       if (AutoSendStatus == emPlayStatus.running)
@@ -247,14 +247,14 @@ namespace PrireMex
         if (data.Format == emViewFormat.WaitPeriod)
         {
           bool waiting = true;
-          DateTime timeSpan = DateTime.Now;
+          DateTime start = DateTime.Now;
           double timeout = data.WaitInfo.WaitPeriodInMilliSeconds;
           DateTime current;
           while (waiting)
           {
 
             current = DateTime.Now;
-            if ((current - timeSpan).TotalMilliseconds > timeout) waiting = false;
+            if ((current - start).TotalMilliseconds > timeout) waiting = false;
             System.Threading.Thread.Sleep(0);
           }
         }
@@ -331,8 +331,8 @@ namespace PrireMex
         int length = (int)fileStream.Length;
 
         DateTime begintime = DateTime.Now;
-        mAutoSendMessage.LastSendBegin = begintime;
-        mAutoSendMessage.LastSendBeginValid = true;
+        mTimeInfo.LastSendBegin = begintime;
+        mTimeInfo.LastSendBeginValid = true;
 
         byte[] blockData = new byte[PrireMexCore.BLOCK_SIZE];
         int byteSent = 0;
@@ -361,8 +361,8 @@ namespace PrireMex
         }
         fileStream.Close();
         begintime = DateTime.Now;
-        mAutoSendMessage.LastSendEnd = begintime;
-        mAutoSendMessage.LastSendEndValid = true;
+        mTimeInfo.LastSendEnd = begintime;
+        mTimeInfo.LastSendEndValid = true;
       }
       catch (Exception ex)
       {
@@ -383,8 +383,8 @@ namespace PrireMex
       DateTime time = DateTime.Now;
       try
       {
-        mAutoSendMessage.LastSendBegin = time;
-        mAutoSendMessage.LastSendBeginValid = true;
+        mTimeInfo.LastSendBegin = time;
+        mTimeInfo.LastSendBeginValid = true;
         int sentBytes = 0;
         int sendBytes = PrireMexCore.BLOCK_SIZE;
         while (sendBytes > 0)
@@ -403,8 +403,8 @@ namespace PrireMex
           }
         }
         time = DateTime.Now;
-        mAutoSendMessage.LastSendEnd = time;
-        mAutoSendMessage.LastSendEndValid = true;
+        mTimeInfo.LastSendEnd = time;
+        mTimeInfo.LastSendEndValid = true;
       }
       catch (Exception ex)
       {
@@ -534,7 +534,7 @@ namespace PrireMex
         AutoSendStatus = emPlayStatus.running;
         lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionBegin);
 
-        mAutoSendMessage.Start();
+        mTimeInfo.Start();
 
         mAutoSendProcThread = new Thread(new ThreadStart(AutoSendProc));
         mAutoSendProcThread.Start();
@@ -616,7 +616,7 @@ namespace PrireMex
     private void PrepareMessage(ref AutoSendMessage msg)
     {
       msg.Current = DateTime.Now;
-      msg.TimeInfo = mAutoSendMessage;
+      msg.TimeInfo = mTimeInfo;
       msg.Action = emActionEventType.ActionNone;
 
       if (!this.IsConnected) return;

@@ -259,18 +259,12 @@ namespace PrireMexPal
        
         private void ctlQuickSend1_SendClicked(object sender, SendDataEventArgs e)
         {
-            SendDataEventArgs _e = (SendDataEventArgs)e;
-            CommonData _data = _e.Data;
-
-            SendData(_data);
+            SendData(e.Data);
         }
 
         private void ctlSendDataList1_SendClicked(object sender, SendDataEventArgs e)
         {
-            SendDataEventArgs _e = (SendDataEventArgs)e;
-            CommonData _data = _e.Data;
-
-            SendData(_data);
+            SendData(e.Data);
         }
 
         public void SendData(CommonData data)

@@ -467,16 +467,16 @@ namespace PrireMex.Controls
         {
             if (txtDisplay.InvokeRequired)
             {
-                _SafeSetTextCall d = new _SafeSetTextCall(SaftSetText3);
+                _SafeSetTextCall d = new _SafeSetTextCall(SetText);
                 this.BeginInvoke(d, new object[] { data, isSendData });
 
             }
             else
             {
-                SaftSetText3(data, isSendData);
+                SetText(data, isSendData);
             }
         }
-        private void SaftSetText3(byte[] data, bool isSendData)
+        private void SetText(byte[] data, bool isSendData)
         {
             string text = string.Empty;
             Color color = mConfig.LogWindowOptions.ColorForSentText;

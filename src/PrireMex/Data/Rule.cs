@@ -364,19 +364,19 @@ namespace PrireMex.Data
 
         public bool isStartDelay
         {
-            get { bool v = mIsDelay[0]; return v; }
+            get { return mIsDelay[0]; }
             set { mIsDelay[0] = value; }
         }
 
         public bool isStepDelay
         {
-            get { bool v = mIsDelay[1]; return v; }
+            get { return mIsDelay[1]; }
             set { mIsDelay[1] = value; }
         }
 
         public bool isStopDelay
         {
-            get { bool v = mIsDelay[2]; return v; }
+            get { return mIsDelay[2]; }
             set { mIsDelay[2] = value; }
         }
 
