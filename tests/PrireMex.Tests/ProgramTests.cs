@@ -125,7 +125,7 @@ namespace PrireMex.Tests
         public void ConsoleTestStartsAndEndsWhereItsOpenSslClientIsMissing()
         {
             int exitCode;
-            string output = TestHelpers.Run(TestHelpers.BuiltProgram("002_ConsoleTest/src", "ConsoleTest.exe"), "", out exitCode);
+            string output = TestHelpers.Run(TestHelpers.BuiltProgram("src/ConsoleTest", "ConsoleTest.exe"), "", out exitCode);
 
             Assert.NotEqual(0, exitCode);
             Assert.Contains("openssl", output);

@@ -33,7 +33,7 @@ namespace ConsoleTest
         {
             mProcess = new Process();
 
-            string strCmdLine = String.Format("c:\\openssl-win32\\bin\\openssl.exe ");
+            string strCmdLine = "c:\\openssl-win32\\bin\\openssl.exe ";
 
             ProcessStartInfo s = new ProcessStartInfo(strCmdLine);
             s.Arguments = " s_client -host smtp.gmail.com -port 587 -starttls smtp";
