@@ -16,7 +16,7 @@ namespace PrireMex.Tests
     /// </summary>
     public class ProgramTests : FolderTests
     {
-        private readonly string mRunCopFile = TestHelpers.BuiltProgram("004_PrireMex/src/RunCopFile", "RunCopFile.exe");
+        private readonly string mRunCopFile = TestHelpers.BuiltProgram("src/RunCopFile", "RunCopFile.exe");
 
         /// <summary>
         /// An example file with its link pointed at the given port of this machine.
