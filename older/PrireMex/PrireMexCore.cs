@@ -30,9 +30,9 @@ namespace PrireMex
 		private void SetSendingStatus(bool sending)
 		{
 			mIsSending = sending;
-			if (m_sendingStatusChanged != null)
+			if (SendingStatusChanged != null)
 			{
-				m_sendingStatusChanged(this, new EventArgs());
+				SendingStatusChanged(this, new EventArgs());
 			}
 		}
 		
@@ -101,145 +101,11 @@ namespace PrireMex
 
         #region Events
 
-        private SendingStatusChangedHandler m_sendingStatusChanged;
-        /// <summary>
-        /// The compare-and-swap loop retries until no other thread replaced the delegate in
-        /// between, so concurrent add and remove never lose a handler. The events below use the
-        /// same pattern.
-        /// </summary>
-        public event SendingStatusChangedHandler SendingStatusChanged
-        {
-            add
-            {
-                SendingStatusChangedHandler oldHandler;
-                SendingStatusChangedHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_sendingStatusChanged;
-                    newHandler = (SendingStatusChangedHandler)Delegate.Combine(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_sendingStatusChanged, newHandler, oldHandler) != oldHandler);
-            }
-            remove
-            {
-                SendingStatusChangedHandler oldHandler;
-                SendingStatusChangedHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_sendingStatusChanged;
-                    newHandler = (SendingStatusChangedHandler)Delegate.Remove(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_sendingStatusChanged, newHandler, oldHandler) != oldHandler);
-            }
-        }
-
-        private DataReceivedEventHandler m_dataReceived;
-        public event DataReceivedEventHandler DataReceived
-        {
-            add
-            {
-                DataReceivedEventHandler oldHandler;
-                DataReceivedEventHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_dataReceived;
-                    newHandler = (DataReceivedEventHandler)Delegate.Combine(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_dataReceived, newHandler, oldHandler) != oldHandler);
-            }
-            remove
-            {
-                DataReceivedEventHandler oldHandler;
-                DataReceivedEventHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_dataReceived;
-                    newHandler = (DataReceivedEventHandler)Delegate.Remove(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_dataReceived, newHandler, oldHandler) != oldHandler);
-            }
-        }
-
-        private DataSentEventHandler m_dataSent;
-        public event DataSentEventHandler DataSent
-        {
-            add
-            {
-                DataSentEventHandler oldHandler;
-                DataSentEventHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_dataSent;
-                    newHandler = (DataSentEventHandler)Delegate.Combine(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_dataSent, newHandler, oldHandler) != oldHandler);
-            }
-            remove
-            {
-                DataSentEventHandler oldHandler;
-                DataSentEventHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_dataSent;
-                    newHandler = (DataSentEventHandler)Delegate.Remove(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_dataSent, newHandler, oldHandler) != oldHandler);
-            }
-        }
-
-        private LinkStatusChangedHandler m_linkStatusChanged;
-        public event LinkStatusChangedHandler LinkStatusChanged
-        {
-            add
-            {
-                LinkStatusChangedHandler oldHandler;
-                LinkStatusChangedHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_linkStatusChanged;
-                    newHandler = (LinkStatusChangedHandler)Delegate.Combine(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_linkStatusChanged, newHandler, oldHandler) != oldHandler);
-            }
-            remove
-            {
-                LinkStatusChangedHandler oldHandler;
-                LinkStatusChangedHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_linkStatusChanged;
-                    newHandler = (LinkStatusChangedHandler)Delegate.Remove(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_linkStatusChanged, newHandler, oldHandler) != oldHandler);
-            }
-        }
-
-        private LineStatusChangeHandler m_lineStatusChanged;
-        public event LineStatusChangeHandler LineStatusChanged
-        {
-            add
-            {
-                LineStatusChangeHandler oldHandler;
-                LineStatusChangeHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_lineStatusChanged;
-                    newHandler = (LineStatusChangeHandler)Delegate.Combine(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_lineStatusChanged, newHandler, oldHandler) != oldHandler);
-            }
-            remove
-            {
-                LineStatusChangeHandler oldHandler;
-                LineStatusChangeHandler newHandler;
-                do
-                {
-                    oldHandler = this.m_lineStatusChanged;
-                    newHandler = (LineStatusChangeHandler)Delegate.Remove(oldHandler, value);
-                }
-                while (Interlocked.CompareExchange(ref this.m_lineStatusChanged, newHandler, oldHandler) != oldHandler);
-            }
-        }
+        public event SendingStatusChangedHandler SendingStatusChanged;
+        public event DataReceivedEventHandler DataReceived;
+        public event DataSentEventHandler DataSent;
+        public event LinkStatusChangedHandler LinkStatusChanged;
+        public event LineStatusChangeHandler LineStatusChanged;
         #endregion
 
         ICommunicateLayer mCommLayer = null;
@@ -284,7 +150,7 @@ namespace PrireMex
 		/// Send and receive timestamps, restarted by StartAutoSend and passed to the rules as
 		/// TimeInfo.
 		/// </summary>
-		TimeInfo mAutoSendMessage;
+		TimeInfo mTimeInfo;
 		
 		/// <summary>
 		/// Return the Comminication Link(eg:Serial Port) 's Link Status
@@ -377,13 +243,13 @@ namespace PrireMex
 			// running, so buffers arriving while stopped or paused never reach the rules.
 			if (this.AutoSendStatus == emPlayStatus.running)
 			{
-				this.mAutoSendMessage.LastRecBegin = DateTime.Now;
-				this.mAutoSendMessage.LastRecBeginValid = true;
+				this.mTimeInfo.LastRecBegin = DateTime.Now;
+				this.mTimeInfo.LastRecBeginValid = true;
 			}
 			if (this.AutoSendStatus == emPlayStatus.running)
 			{
-				this.mAutoSendMessage.LastRecEnd = DateTime.Now;
-				this.mAutoSendMessage.LastRecEndValid = true;
+				this.mTimeInfo.LastRecEnd = DateTime.Now;
+				this.mTimeInfo.LastRecEndValid = true;
 			}
 			if (AutoSendStatus == emPlayStatus.running)
 			{
@@ -391,9 +257,9 @@ namespace PrireMex
 			}
 			
 			// Forwarded to subscribers whatever the auto-send state.
-			if (m_dataReceived != null)
+			if (DataReceived != null)
 			{
-				m_dataReceived(this, e);
+				DataReceived(this, e);
 			}
 		}
 		
@@ -402,9 +268,9 @@ namespace PrireMex
 		/// </summary>
 		public void OnLinkStatusChanged(object sender, LinkStatusChangeEventArgs e)
 		{
-			if (m_linkStatusChanged != null)
+			if (LinkStatusChanged != null)
 			{
-				m_linkStatusChanged(this, e);
+				LinkStatusChanged(this, e);
 			}
 		}
 		/// <summary>
@@ -413,9 +279,9 @@ namespace PrireMex
 		/// </summary>
 		public void OnLineStatusChanged(object sender, LineStatusChangeEventArgs e)
 		{
-			if (m_lineStatusChanged != null)
+			if (LineStatusChanged != null)
 			{
-				m_lineStatusChanged(this, e);
+				LineStatusChanged(this, e);
 			}
 		}
 		#endregion
@@ -435,12 +301,12 @@ namespace PrireMex
 					// busy. For example, starting at 10:00:00.000 with a period of 1500, it
 					// returns at the first check after 10:00:01.500.
 					bool end = true;
-					DateTime curSpan = DateTime.Now;
+					DateTime start = DateTime.Now;
 					double period = data.WaitInfo.WaitPeriodInMilliSeconds;
 					while (end)
 					{
-						DateTime newSpan = DateTime.Now;
-						if ((newSpan - curSpan).TotalMilliseconds > period)
+						DateTime now = DateTime.Now;
+						if ((now - start).TotalMilliseconds > period)
 						{
 							end = false;
 						}
@@ -501,9 +367,9 @@ namespace PrireMex
 					}
 					
 					string linestatus = sb.ToString();
-					if (m_lineStatusChanged != null && linestatus != string.Empty)
+					if (LineStatusChanged != null && linestatus != string.Empty)
 					{
-						m_lineStatusChanged(this, new LineStatusChangeEventArgs(linestatus));
+						LineStatusChanged(this, new LineStatusChangeEventArgs(linestatus));
 					}
 				}
 			}
@@ -528,8 +394,8 @@ namespace PrireMex
 				fs = new FileStream(data.Filename, FileMode.Open, FileAccess.Read, FileShare.Read);
 				int totalLength = (int)fs.Length;
 				DateTime curTime = DateTime.Now;
-				mAutoSendMessage.LastSendBegin = curTime;
-				mAutoSendMessage.LastSendBeginValid = true;
+				mTimeInfo.LastSendBegin = curTime;
+				mTimeInfo.LastSendBeginValid = true;
 				
 				byte[] buff = new byte[BLOCK_SIZE];
 				int curPos = 0;
@@ -546,13 +412,13 @@ namespace PrireMex
 						fs.Read(buff, 0, sendLength);
 						mCommLayer.Write(buff, 0, sendLength);
 						
-						if (m_dataSent != null)
+						if (DataSent != null)
 						{
 							// The block buffer is reused for the next read, so subscribers get
 							// their own copy.
 							byte[] data_sent_in = new byte[sendLength];
 							Array.Copy(buff,data_sent_in,sendLength);
-							m_dataSent(this, new DataSentEventArgs(data_sent_in));
+							DataSent(this, new DataSentEventArgs(data_sent_in));
 						}
 						curPos += sendLength;
 					}
@@ -562,8 +428,8 @@ namespace PrireMex
 				fs.Close();
 				
 				curTime = DateTime.Now;
-				mAutoSendMessage.LastSendEnd = curTime;
-				mAutoSendMessage.LastSendEndValid = true;
+				mTimeInfo.LastSendEnd = curTime;
+				mTimeInfo.LastSendEndValid = true;
 			}
 			catch(Exception e)
 			{
@@ -580,8 +446,8 @@ namespace PrireMex
             DateTime curTime = DateTime.Now;         
 			try
 			{
-				mAutoSendMessage.LastSendBegin = curTime;
-				mAutoSendMessage.LastSendBeginValid = true;
+				mTimeInfo.LastSendBegin = curTime;
+				mTimeInfo.LastSendBeginValid = true;
 				
 				int curPos = 0;
 				int sendLength = BLOCK_SIZE;
@@ -600,13 +466,13 @@ namespace PrireMex
                     {
                         mCommLayer.Write(buff, curPos, sendLength);
 
-                        if (m_dataSent != null)
+                        if (DataSent != null)
                         {
                             byte[] data_sent_in = new byte[sendLength];
                             // Copied from the current offset so each DataSent event holds only the
                             // bytes just written.
                             Array.Copy(buff, curPos, data_sent_in, 0, sendLength);
-                            m_dataSent(this, new DataSentEventArgs(data_sent_in));
+                            DataSent(this, new DataSentEventArgs(data_sent_in));
                         }
                         curPos += sendLength;
                     }
@@ -614,8 +480,8 @@ namespace PrireMex
 					
 				curTime = DateTime.Now;
 
-				mAutoSendMessage.LastSendEnd = curTime;
-				mAutoSendMessage.LastSendEndValid = true;
+				mTimeInfo.LastSendEnd = curTime;
+				mTimeInfo.LastSendEndValid = true;
 			}
 			catch (Exception e)
 			{
@@ -716,7 +582,7 @@ namespace PrireMex
 				lock (mActionQueue) mActionQueue.Clear();
 				AutoSendStatus = emPlayStatus.running;
 				lock (mActionQueue) mActionQueue.Enqueue(emActionEventType.ActionBegin);
-				mAutoSendMessage.Start();
+				mTimeInfo.Start();
 				mAutoSendThread = new Thread(new ThreadStart(AutoSendProc));
 				mAutoSendThread.Start();
 			}
@@ -802,7 +668,7 @@ namespace PrireMex
 				}
 			}
 			msg.Current = DateTime.Now;
-			msg.TimeInfo = mAutoSendMessage;
+			msg.TimeInfo = mTimeInfo;
 		}
 		
 		/// <summary>
@@ -895,12 +761,12 @@ namespace PrireMex
         public string GetStatusString()
         {
             // Empty until a link has been opened.
-            string bRet = string.Empty;
+            string ret = string.Empty;
             if (mCommLayer !=null)
             {
-                bRet = mCommLayer.GetStatusString();
+                ret = mCommLayer.GetStatusString();
             }
-            return bRet;
+            return ret;
         }
 		#endregion	
 	}
