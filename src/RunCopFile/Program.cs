@@ -106,9 +106,7 @@ namespace RunCopFile
                 multi = 60000;
             }
 
-            int sendListIntervalInMill = file.Options.SendListInterval * multi;
-
-            return sendListIntervalInMill;
+            return file.Options.SendListInterval * multi;
         }
 
         /// <summary>
@@ -132,9 +130,7 @@ namespace RunCopFile
                 // 接下个也不是等待项目
                 if ((nextItem.Format != emViewFormat.WaitPeriod) && (nextItem.Format != emViewFormat.WaitTime))
                 {
-                    int waitSpan = defaultWait;
-
-                    time = DateTime.Now.AddMilliseconds(waitSpan);
+                    time = DateTime.Now.AddMilliseconds(defaultWait);
                 }
                 else
                 {
